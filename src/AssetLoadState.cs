@@ -1,0 +1,10 @@
+/// <summary>
+/// Asset lifecycle states; a default-initialised value reads as None.
+/// </summary>
+public enum AssetLoadState
+{
+	None,
+	Loading,
+	Loaded,
+	Release
+}

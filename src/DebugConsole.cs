@@ -1,0 +1,9 @@
+/*
+ * Declares an empty component with no fields or callbacks.
+ */
+using UnityEngine;
+
+public class DebugConsole : MonoBehaviour
+{
+   
+}
