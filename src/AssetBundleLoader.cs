@@ -283,7 +283,7 @@ class AssetBundleLoader : BaseResourceLoader
         {
             while (assetInfo.LoadState == ABAssetLoadState.Loading)
                 yield return null;
-            if(assetInfo.LoadState == ABAssetLoadState.None)
+            if(assetInfo.LoadState == ABAssetLoadState.LoadFailed)
             {
                 LogUtil.LogWarning("加载资源失败,abName = " + abName + ",AssetName = " + assetReqInfo.AssetName);
                 handleCallback(null, null, false);

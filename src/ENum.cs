@@ -104,3 +104,112 @@ public enum EAutoPopupWindow
     OnSaleWindow,//商城促销
     RateUs, //评分
 }
+
+/// <summary>
+/// 语言类型
+/// </summary>
+public enum ELanguageType
+{
+    /// <summary>
+    /// MemoryHelper stores the member name ("Zh_cn") and parses it back, so renaming a member loses
+    /// the saved choice. Zh_cn is 0, the value of an unset field and the default when nothing is
+    /// saved.
+    /// </summary>
+    Zh_cn,//简体中文
+    English,//英文
+    Zh_tw,//繁体中文
+}
+
+/// <summary>
+/// 发行地区
+/// </summary>
+public enum ECountry
+{
+    China,//国内
+    Overseas,//海外
+}
+
+/// <summary>
+/// 资源加载方式
+/// </summary>
+public enum EResourceLoadType
+{
+    /// <summary>
+    /// Resources is 0, so an unset GameManager.ResourceLoadType loads through Resources.
+    /// </summary>
+    Resources,//Resources加载
+    AssetBundle,//AssetBundle加载
+}
+
+/// <summary>
+/// 声音类型
+/// </summary>
+public enum EAudioType
+{
+    Bg,//背景音乐
+    Effect,//音效
+}
+
+/// <summary>
+/// 场景类型
+/// </summary>
+public enum ESceneType
+{
+    Launch,//启动场景
+    City,//城镇
+    Battle,//战斗
+}
+
+/// <summary>
+/// 透明度动画作用的组件类型
+/// </summary>
+public enum EAlphaComponentType
+{
+    Graphic,
+    SpriteRenderer,
+}
+
+/// <summary>
+/// 窗口加载状态
+/// </summary>
+public enum EWindowLoadState
+{
+    None,//未加载
+    Loading,//加载中
+    Loaded,//加载完成
+}
+
+/// <summary>
+/// Http请求状态
+/// </summary>
+public enum EHttpRequestState
+{
+    None,//未发送
+    Requesting,//请求中
+    Success,//成功
+    NoURL,//没有找到协议对应的地址
+    TimeOut,//超时
+    Failed,//失败
+}
+
+/// <summary>
+/// Http返回结果
+/// </summary>
+public enum EHttpResultCode
+{
+    Success,//服务器返回status为0
+    OK,//服务器有返回，但status不为0
+    Failed,//返回数据解析失败
+}
+
+/// <summary>
+/// 界面回退层数
+/// </summary>
+public static class ECacheViewLevel
+{
+    /// <summary>
+    /// Int constants rather than an enum, so they pass straight to UIBase.ReturnBack(int depth):
+    /// Level_1 closes only the top window.
+    /// </summary>
+    public const int Level_1 = 1;
+}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Permanent_CircleLoading : SingletonWindow<Permanent_CircleLoading>
+public class Permanent_CircleLoading : SingletonWindow<Permanent_CircleLoading>, ISingletonWindow
 {
     private const float ROTATE_SPEED = 3f;
     

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>
+public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, ISingletonWindow
 {
     #region UI控件
 
@@ -31,6 +31,8 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>
 
     void OnLoadedUIObj()
     {
+        SingletonBehaviour<KeyEventManager>.instance.HandleOnQuadraClick += OnQuadraClick;
+
         #region 阻挡初始化
 
         Btn_IncreaseEnergy.onClick.AddListener(OnIncreaseEnergyBtnClick);
@@ -135,7 +137,8 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>
 
     void OnRelease()
     {
-        
+        if (SingletonBehaviour<KeyEventManager>.instance != null)
+            SingletonBehaviour<KeyEventManager>.instance.HandleOnQuadraClick -= OnQuadraClick;
     }
 
     #region AutoSupport

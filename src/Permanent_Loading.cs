@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-public class Permanent_Loading : SingletonWindow<Permanent_Loading>
+public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonWindow
 {
     public Action HandleLoadingComplete;
 

@@ -31,7 +31,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(EMessageType.SDK_CALL_BACK_LOGIN_SDK);
+            MessageDispatcher.SendMessage(DispatcherName.SDK_CALL_BACK_LOGIN_SDK);
             return;
         }
 
@@ -54,7 +54,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
             string token = arr[1];
         }
 
-        MessageDispatcher.SendMessage(EMessageType.SDK_CALL_BACK_LOGIN_SDK);
+        MessageDispatcher.SendMessage(DispatcherName.SDK_CALL_BACK_LOGIN_SDK);
     }
 
     public void Pay(string productId, string productName, string price, string flowId, string serverId, string serverName, string playerId, string playerName, string playerLevel, string vipLevel)
@@ -62,7 +62,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
         int priceValue = int.Parse(price);
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(null, EMessageType.SDK_CALL_BACK_PAY, "failed");
+            MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_PAY, "failed");
             return;
         }
 
@@ -74,7 +74,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         LogUtil.Log("接收到安卓端支付回调消息,value = " + value);
         
-        MessageDispatcher.SendMessage(null,EMessageType.SDK_CALL_BACK_PAY, value);
+        MessageDispatcher.SendMessage(null,DispatcherName.SDK_CALL_BACK_PAY, value);
     }
 
     /// <summary>
@@ -134,7 +134,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(null,EMessageType.SDK_CALL_BACK_LOG_OUT, null);
+            MessageDispatcher.SendMessage(null,DispatcherName.SDK_CALL_BACK_LOG_OUT, null);
             return;
         }
 
@@ -147,7 +147,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
         
         IsLoginedAuthentication = false;
 
-        MessageDispatcher.SendMessage(null,EMessageType.SDK_CALL_BACK_LOG_OUT, value);
+        MessageDispatcher.SendMessage(null,DispatcherName.SDK_CALL_BACK_LOG_OUT, value);
     }
 
     /// <summary>
@@ -159,7 +159,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
         
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(null, EMessageType.SDK_CALL_BACK_QUIT_GAME, null);
+            MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_QUIT_GAME, null);
             return;
         }
 
@@ -170,7 +170,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         LogUtil.Log("接收到安卓端退出游戏回调消息,value = " + value);
 
-        MessageDispatcher.SendMessage(null, EMessageType.SDK_CALL_BACK_QUIT_GAME, value);
+        MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_QUIT_GAME, value);
     }
 
     private void OnDestroy()

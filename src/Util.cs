@@ -584,7 +584,7 @@ public static class Util {
 	public static void HandleOnAnimatorComplete(Animator ani, string animatorName, Action onComplete = null) {
 		// The routine runs on the shared Timing instance rather than on the animator's object, and
 		// ends on its own.
-		MovementEffects.Timing.Instance.RunCoroutineOnInstance(Util.DoOnAnimatorComplete(ani, animatorName, onComplete));
+		MEC.Timing.Instance.RunCoroutineOnInstance(Util.DoOnAnimatorComplete(ani, animatorName, onComplete));
 	}
 	
 	public static IEnumerator<float> DoOnAnimatorComplete(Animator ani, string animatorName, Action onComplete) {
@@ -595,12 +595,12 @@ public static class Util {
 			if (ani == null || !ani.gameObject.activeInHierarchy) {
 				yield break;
 			}
-			time += MovementEffects.Timing.DeltaTime;
+			time += MEC.Timing.DeltaTime;
 			if (time >= 1) {
 				LogUtil.LogError("正在播放动画不是" + animatorName, null);
 				yield break;
 			}
-			yield return MovementEffects.Timing.DeltaTime;
+			yield return MEC.Timing.DeltaTime;
 		}
 		// Second phase waits until normalizedTime reaches 1, i.e. one full pass of the state,
 		// which a looping state also reaches after its first loop.
@@ -608,7 +608,7 @@ public static class Util {
 			if (ani == null || !ani.gameObject.activeInHierarchy) {
 				yield break;
 			}
-			yield return MovementEffects.Timing.DeltaTime;
+			yield return MEC.Timing.DeltaTime;
 		}
 		// onComplete runs only when the state finishes; if the animator is destroyed, deactivated
 		// or never enters the state, it is never called.
