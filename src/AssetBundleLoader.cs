@@ -159,8 +159,9 @@ class AssetBundleLoader : BaseResourceLoader
                 LoadDependentAB(abName);
             }
         }
-        AssetBundle bundle = AssetBundle.LoadFromFile(info.LoadInfo.LoadUrl);
-        return bundle;
+        info.AB = AssetBundle.LoadFromFile(info.LoadInfo.LoadUrl); // kept, so a dependency loaded here is not loaded twice
+        info.LoadState = AssetLoadState.Loaded;
+        return info.AB;
     }
 
     /// <summary>
@@ -186,6 +187,7 @@ class AssetBundleLoader : BaseResourceLoader
 
     protected override CachedAssetInfo GetCachedAssetInfo(string assetName)
     {
+        if (_cachedABDic.TryGetValue(assetName, out CachedABInfo abInfo)) return abInfo; // the release queue holds bundle names
         string bundleName = GetABName(assetName);
         if (string.IsNullOrEmpty(bundleName))
             return null;

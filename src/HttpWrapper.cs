@@ -81,6 +81,11 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
     
     private void InitHttpRequestCallbacks()
     {
+        RegisterHttpRequestCallbacks(PROTO_ID_ROUTER, msg =>
+        {
+            SetProtoId2UrlDic(((Proto_GetRouterResp)msg.Data).GetProtoId2UrlDic());
+            MessageDispatcher.SendMessage(DispatcherName.GET_ROUTER_CALLBACK);
+        });
     }
 
     private bool CheckHasNetwork()

@@ -73,7 +73,7 @@ public static class TextColorHelper
             int butonTextSize = index - 100;
             int buttonTextTargetId = butonTextSize / 10;
             buttonTextTargetId = buttonTextTargetId * 2;
-            if (index % 2 == 0)
+            if (index % 2 == 0 && buttonTextTargetId > 0)
                 buttonTextTargetId = buttonTextTargetId - 1;
             if (buttonTextTargetId < buttonColorList.Length)
             {

@@ -5,7 +5,6 @@
  * destroyed UnityEngine.Object are killed silently (safe mode). */
 using System;
 using System.Collections.Generic;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -124,9 +123,9 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                // The tween goes on; the runner rethrows the error at the end of its Update so
-                // that it is reported like any script error.
-                DOTween.callbackErrors.Add(e);
+                // As in DOTween's safe mode, an error in a callback is logged as a warning and the
+                // tween goes on.
+                Debug.LogWarning("DOTween: an error inside a tween callback was taken care of: " + e);
             }
         }
 
@@ -237,7 +236,6 @@ namespace DG.Tweening
     public static class DOTween
     {
         private static readonly List<Tween> _tweens = new List<Tween>();
-        internal static readonly List<Exception> callbackErrors = new List<Exception>();
         private static DOTweenRunner _runner;
 
         public static void Init()
@@ -298,16 +296,6 @@ namespace DG.Tweening
                 }
             }
             _tweens.RemoveAll(t => !t.active);
-            ThrowCallbackErrors();
-        }
-
-        private static void ThrowCallbackErrors()
-        {
-            if (callbackErrors.Count == 0) return;
-            var errors = callbackErrors.ToArray();
-            callbackErrors.Clear();
-            if (errors.Length == 1) ExceptionDispatchInfo.Capture(errors[0]).Throw();
-            throw new AggregateException(errors);
         }
 
         private static void EnsureRunner()
@@ -316,7 +304,6 @@ namespace DG.Tweening
             {
                 // Tweens die with the runner that drove them.
                 _tweens.Clear();
-                callbackErrors.Clear();
                 var go = new GameObject("[DOTween]");
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 _runner = go.AddComponent<DOTweenRunner>();

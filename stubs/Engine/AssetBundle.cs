@@ -53,7 +53,12 @@ namespace UnityEngine
             return bundle;
         }
 
-        private Object[] Entry(string assetName) => _entries.FirstOrDefault(e => e.name == Path.GetFileNameWithoutExtension(assetName)).objects ?? new Object[0];
+        /// <summary>The objects of the named file, else the objects of that name (sprites packed in an atlas).</summary>
+        private Object[] Entry(string assetName)
+        {
+            var name = Path.GetFileNameWithoutExtension(assetName);
+            return _entries.FirstOrDefault(e => e.name == name).objects ?? LoadAllAssets().Where(o => o.name == name).ToArray();
+        }
 
         public Object LoadAsset(string name) => Entry(name).FirstOrDefault();
         public Object LoadAsset(string name, Type type) => Entry(name).FirstOrDefault(type.IsInstanceOfType);

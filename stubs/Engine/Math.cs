@@ -227,7 +227,7 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int NameToLayer(string name) => Array.IndexOf(_names, name);
+        public static int NameToLayer(string name) => string.IsNullOrEmpty(name) ? -1 : Array.IndexOf(_names, name);
         public static string LayerToName(int layer) => layer >= 0 && layer < _names.Length ? _names[layer] : "";
         public static int GetMask(params string[] names)
         {

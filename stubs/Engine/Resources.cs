@@ -2,7 +2,8 @@
  * Unity engine stand-in: Resources and the asset types. Assets are files under a Resources folder
  * below Application.dataPath, typed by extension: .prefab a GameObject, images a Texture2D with its
  * Sprite, audio an AudioClip, fonts a Font, .controller a RuntimeAnimatorController, text files a
- * TextAsset holding the file's text. Art is a blank placeholder: an empty file stands for a
+ * TextAsset holding the file's text, a .spriteatlas (a sprite name a line) the sprites packed into
+ * one atlas texture, as a packed atlas is built. Art is a blank placeholder: an empty file stands for a
  * prefab, a sprite, a clip or a font, and a prefab's GameObject is a placeholder (see Object.cs).
  * A blank clip lasts one second and a blank animation state one second.
  */
@@ -86,7 +87,7 @@ namespace UnityEngine
                         result.AddRange(AssetFiles.Load(file));
                 }
             }
-            result.AddRange(LoadAssets(path));
+            result.AddRange(LoadAssets(path, true));
             return result.ToArray();
         }
 
@@ -100,8 +101,11 @@ namespace UnityEngine
 
         public static void UnloadAsset(Object asset) { }
 
-        /// <summary>The assets (main first, then sub-assets) of the file whose path without extension matches.</summary>
-        private static IEnumerable<Object> LoadAssets(string path)
+        /// <summary>
+        /// The assets (main first, then sub-assets) of the file whose path without extension matches;
+        /// with all, of every such file (LoadAll gives a .png and a .txt of one name together).
+        /// </summary>
+        private static IEnumerable<Object> LoadAssets(string path, bool all = false)
         {
             if (string.IsNullOrEmpty(path)) yield break;
             foreach (var root in Roots)
@@ -109,12 +113,12 @@ namespace UnityEngine
                 var full = Path.Combine(root, path);
                 var dir = Path.GetDirectoryName(full);
                 if (!Directory.Exists(dir)) continue;
-                var file = Directory.GetFiles(dir, Path.GetFileName(full) + ".*")
+                var files = Directory.GetFiles(dir, Path.GetFileName(full) + ".*")
                     .Where(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full) && AssetFiles.IsAsset(f))
-                    .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
-                if (file == null) continue;
-                foreach (var asset in AssetFiles.Load(file)) yield return asset;
-                yield break;
+                    .OrderBy(f => f, StringComparer.Ordinal).ToList();
+                foreach (var file in all ? files : files.Take(1))
+                    foreach (var asset in AssetFiles.Load(file)) yield return asset;
+                if (files.Count > 0 && !all) yield break;
             }
         }
     }
@@ -136,7 +140,7 @@ namespace UnityStandIn
         public static bool IsAsset(string file)
         {
             var ext = Path.GetExtension(file).ToLowerInvariant();
-            return _images.Concat(_audio).Concat(_fonts).Concat(_texts).Contains(ext) || ext == ".prefab" || ext == ".controller" || ext == ".overridecontroller" || ext == ".mat";
+            return _images.Concat(_audio).Concat(_fonts).Concat(_texts).Contains(ext) || ext == ".prefab" || ext == ".controller" || ext == ".overridecontroller" || ext == ".mat" || ext == ".spriteatlas";
         }
 
         public static void ClearCache()
@@ -169,6 +173,12 @@ namespace UnityStandIn
             if (ext == ".controller" || ext == ".overridecontroller") return new Object[] { new RuntimeAnimatorController { name = name } };
             if (ext == ".mat") return new Object[] { new Material { name = name } };
             if (_texts.Contains(ext)) return new Object[] { new TextAsset(content) { name = name } };
+            if (ext == ".spriteatlas")
+            {
+                var atlas = new Texture2D(0, 0) { name = "SpriteAtlasTexture-" + name };
+                var sprites = Encoding.UTF8.GetString(content).Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                return new Object[] { atlas }.Concat(sprites.Select(s => new Sprite { name = s, texture = atlas })).ToArray();
+            }
             return new Object[0];
         }
     }

@@ -98,7 +98,7 @@ namespace UnityEngine
             get
             {
                 if (_dataPath != null) return _dataPath;
-                foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), SourceFolder() })
                 {
                     for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                     {
@@ -110,6 +110,9 @@ namespace UnityEngine
                 throw new DirectoryNotFoundException("No Assets/Resources folder above " + AppContext.BaseDirectory);
             }
         }
+
+        /// <summary>This file's folder at build time, so a build put outside the project still finds it.</summary>
+        private static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file) ?? "";
 
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
 
