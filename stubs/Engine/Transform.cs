@@ -1,7 +1,9 @@
 /*
  * Unity engine stand-in: Transform and RectTransform. Every transform is a RectTransform, as on a
  * UI canvas: anchoredPosition is kept and localPosition follows from the parent's rect, anchors and
- * pivot with Unity's formulas. Find on a placeholder creates the named children.
+ * pivot with Unity's formulas. A root's parent rect is the screen, so a root sits at the screen's
+ * centre and positions under a screen-space canvas are screen points. Find on a placeholder
+ * creates the named children.
  */
 using System.Collections;
 using System.Collections.Generic;
