@@ -38,12 +38,6 @@ public class Page_LevelList : UIBase
 
     public override void InitData(object[] args)
     {
-        if (args == null || args.Length == 0)
-        {
-            LogUtil.LogError("打开关卡列表失败,没有难度参数!");
-            return;
-        }
-
         _difficulty = (int)args[0];
         LoadDifficultyInfo();
         LoadLevels();

@@ -30,12 +30,7 @@ public class Sol_Difficulty : MonoBehaviour
     {
         get
         {
-            int firstLevelId = GetFirstLevelId(Difficulty);
-            if (firstLevelId <= 0)
-            {
-                return false;
-            }
-            return SingletonBehaviour<UserDataManager>.instance.CheckIsLevelUnlock(firstLevelId);
+            return SingletonBehaviour<UserDataManager>.instance.CheckIsLevelUnlock(GetFirstLevelId(Difficulty));
         }
     }
 
@@ -84,21 +79,14 @@ public class Sol_Difficulty : MonoBehaviour
     }
 
     /// <summary>
-    /// 难度第一关的Id: the row of that difficulty with the lowest Section, or 0 when the level table
-    /// has no row of that difficulty.
+    /// 难度第一关的Id: the row of that difficulty with the lowest Section.
     /// </summary>
     public static int GetFirstLevelId(int difficulty)
     {
-        ConfigLevel first = ConfigUtil.ConfigLevelData.Values
+        return ConfigUtil.ConfigLevelData.Values
             .Where(item => item.Difficulty == difficulty)
             .OrderBy(item => item.Section)
-            .FirstOrDefault();
-        if (first == null)
-        {
-            LogUtil.LogError("难度没有关卡!difficulty = " + difficulty);
-            return 0;
-        }
-        return first.Id;
+            .First().Id;
     }
 
     #endregion

@@ -21,7 +21,6 @@ public class Sol_Level : MonoBehaviour
 
     #endregion
 
-    public ConfigLevel Config { get; private set; }
     public int LevelId { get; private set; }
     public ELevelState State { get; private set; }
 
@@ -34,13 +33,6 @@ public class Sol_Level : MonoBehaviour
 
     public void InitData(ConfigLevel config)
     {
-        if (config == null)
-        {
-            LogUtil.LogError("加载关卡信息错误!config不能为null!");
-            return;
-        }
-
-        Config = config;
         LevelId = config.Id;
         State = GetLevelState(LevelId);
 

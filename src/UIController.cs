@@ -147,27 +147,13 @@ public class UIController : SingletonBehaviour<UIController>
         var windowObj = Instantiate(prefab);
         windowObj.name = windowName;
 
-        var rootCanvas = GameManager.instance != null ? GameManager.instance.RootCanvas : null;
-        if (rootCanvas != null)
-        {
-            windowObj.transform.SetParent(rootCanvas.transform);
-        }
-        else
-        {
-            LogUtil.LogWarning("没有根画布,界面放在场景根节点,windowName = " + windowName);
-        }
-
+        windowObj.transform.SetParent(GameManager.instance.RootCanvas.transform);
         windowObj.transform.localScale = Vector3.one;
         windowObj.transform.localPosition = Vector3.zero;
-        var rectTransform = windowObj.GetComponent<RectTransform>();
-        if (rectTransform != null)
-        {
-            rectTransform.anchorMax = new Vector2(1.0f, 1.0f);
-            rectTransform.anchorMin = new Vector2(0.0f, 0.0f);
-            rectTransform.offsetMax = new Vector2(0, 0);
-            rectTransform.offsetMin = new Vector2(0, 0);
-        }
-
+        windowObj.GetComponent<RectTransform>().anchorMax = new Vector2(1.0f, 1.0f);
+        windowObj.GetComponent<RectTransform>().anchorMin = new Vector2(0.0f, 0.0f);
+        windowObj.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
+        windowObj.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
         windowObj.SetActive(true);
         return windowObj;
     }

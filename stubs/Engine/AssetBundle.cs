@@ -66,7 +66,6 @@ namespace UnityEngine
         public Object[] LoadAssetWithSubAssets(string name) => Entry(name);
         public Object[] LoadAllAssets() => _entries.SelectMany(e => e.objects).ToArray();
         public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets().OfType<T>().ToArray();
-        public string[] GetAllAssetNames() => _entries.Select(e => e.name).ToArray();
 
         public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest { asset = LoadAsset(name), allAssets = Entry(name), Done = true };
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { asset = LoadAsset<T>(name), allAssets = Entry(name), Done = true };
@@ -106,7 +105,6 @@ namespace UnityEngine
             }
         }
 
-        public string[] GetAllAssetBundles() => _direct.Keys.ToArray();
         public string[] GetDirectDependencies(string assetBundleName) => _direct.TryGetValue(assetBundleName, out var d) ? d : new string[0];
 
         public string[] GetAllDependencies(string assetBundleName)

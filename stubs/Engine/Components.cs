@@ -18,7 +18,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
     }
 
     public class Renderer : Component
@@ -94,8 +93,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
 
         private float Length => clip != null ? clip.length : 0f;
         private float Elapsed => (_pausedAt >= 0 ? _pausedAt : Time.realtimeSinceStartup) - _start;
@@ -144,7 +141,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public sealed class BoxCollider : Collider
@@ -179,7 +175,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
     }
 
     /// <summary>Scenes are not written: a load unloads the root objects not kept by DontDestroyOnLoad and completes on a later frame.</summary>

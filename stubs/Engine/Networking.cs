@@ -35,7 +35,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
         public float downloadProgress => _isDone ? 1f : 0f;
-        public float uploadProgress => _isDone ? 1f : 0f;
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -107,7 +106,6 @@ namespace UnityEngine.Networking
             _isDone = true;
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 

@@ -96,7 +96,6 @@ namespace UnityStandIn
         public static void MouseHeld(Vector2 position, int button = 0)
         {
             Input.MousePosition = position;
-            Input.Down[button] = !Input.Held[button];
             Input.Held[button] = true;
         }
 
@@ -531,9 +530,6 @@ namespace UnityStandIn
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
             => _invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => _invokes.Any(i => i.Owner == (object)owner && (method == null || i.Method == method));
 
         private static void RunInvokes()
         {

@@ -99,8 +99,6 @@ namespace UnityEngine
             return new AsyncOperation { Done = true };
         }
 
-        public static void UnloadAsset(Object asset) { }
-
         /// <summary>
         /// The assets (main first, then sub-assets) of the file whose path without extension matches;
         /// with all, of every such file (LoadAll gives a .png and a .txt of one name together).

@@ -25,7 +25,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Time
@@ -35,8 +34,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -61,7 +58,6 @@ namespace UnityEngine
     public static class Debug
     {
         private static readonly object _lock = new object();
-        public static bool isDebugBuild => true;
 
         public static void Log(object message) => Write(LogType.Log, message);
         public static void Log(object message, Object context) => Write(LogType.Log, message);
@@ -69,7 +65,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -130,14 +125,11 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void Quit() => Player.QuitRequested = true;
-        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
     public static class Screen
@@ -146,8 +138,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 1920;
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; }
-        public static float dpi => 0;
-        public static Rect safeArea => new Rect(0, 0, width, height);
 
         public static void SetResolution(int w, int h, bool full)
         {
@@ -170,7 +160,6 @@ namespace UnityEngine
         }
 
         public static string deviceModel => "PC (" + Environment.MachineName + ")";
-        public static string deviceName => Environment.MachineName;
         public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
     }
 
@@ -233,7 +222,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -242,28 +230,21 @@ namespace UnityEngine
     public static class Input
     {
         internal static Vector3 MousePosition;
-        internal static readonly bool[] Held = new bool[3], Down = new bool[3], Up = new bool[3];
-        internal static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>(), KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
+        internal static readonly bool[] Held = new bool[3], Up = new bool[3];
+        internal static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         internal static readonly List<Touch> Touches = new List<Touch>();
 
         public static Vector3 mousePosition => MousePosition;
-        public static bool multiTouchEnabled { get; set; }
         public static bool GetMouseButton(int button) => Held[button];
-        public static bool GetMouseButtonDown(int button) => Down[button];
         public static bool GetMouseButtonUp(int button) => Up[button];
-        public static bool GetKey(KeyCode key) => KeysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => KeysUp.Contains(key);
-        public static bool anyKeyDown => KeysDown.Count > 0 || Down.Any(d => d);
         public static int touchCount => Touches.Count;
         public static Touch GetTouch(int index) => Touches[index];
 
         internal static void EndFrame()
         {
-            Array.Clear(Down, 0, 3);
             Array.Clear(Up, 0, 3);
             KeysDown.Clear();
-            KeysUp.Clear();
             Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
         }
     }
@@ -278,21 +259,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -311,8 +277,6 @@ namespace UnityEngine
         internal bool Done;
         public virtual bool isDone => Done;
         public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public static class GUILayout

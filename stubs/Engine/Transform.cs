@@ -52,16 +52,6 @@ namespace UnityEngine
 
         private static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.Children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent.Children.Remove(this);
-            _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         /// <summary>A path of child names joined by '/'; inactive children are found too.</summary>
         public Transform Find(string path)
         {
@@ -142,7 +132,6 @@ namespace UnityEngine
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
         public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
-        public void Translate(Vector3 translation) => localPosition += _localRotation * translation;
 
         #endregion
     }
@@ -209,15 +198,6 @@ namespace UnityEngine
                 _sizeDelta += offset;
                 AnchoredPosition += Vector2.Scale(offset, _pivot);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(int axis, float size)
-        {
-            var s = _sizeDelta;
-            var parentSize = ParentRect.size;
-            if (axis == 0) s.x = size - parentSize.x * (_anchorMax.x - _anchorMin.x);
-            else s.y = size - parentSize.y * (_anchorMax.y - _anchorMin.y);
-            _sizeDelta = s;
         }
     }
 }

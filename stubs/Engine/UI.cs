@@ -14,15 +14,12 @@ using UnityStandIn;
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public RenderMode renderMode { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public Camera worldCamera { get; set; }
         public string sortingLayerName { get; set; } = "Default";
     }
 
@@ -31,8 +28,6 @@ namespace UnityEngine
         public Vector3 position;
         public Vector3 normal;
         public Color32 color;
-        public Vector2 uv0;
-        public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255), normal = Vector3.forward };
     }
 }
 
@@ -89,8 +84,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
     }
 
     public struct RaycastResult
@@ -100,7 +93,6 @@ namespace UnityEngine.EventSystems
         public int sortingOrder { get; set; }
         public int depth { get; set; }
         public Vector2 screenPosition { get; set; }
-        public bool isValid => gameObject != null;
     }
 
     public abstract class BaseRaycaster : UIBehaviour
@@ -111,7 +103,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
 
         private void OnEnable() => current = this;
 
@@ -119,8 +110,6 @@ namespace UnityEngine.EventSystems
         {
             if (current == this) current = null;
         }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 
         /// <summary>The hits of every active raycaster, front first.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -171,8 +160,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public Type type { get; set; }
-        public float fillAmount { get; set; } = 1f;
-        public bool preserveAspect { get; set; }
         public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
 
@@ -185,15 +172,12 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
         public virtual bool IsInteractable() => interactable;
     }
 
@@ -231,9 +215,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public void StopMovement() { }
     }
 
     public abstract class LayoutGroup : UIBehaviour { }
@@ -312,7 +293,6 @@ namespace UnityEngine.UI
         private readonly List<int> _indices = new List<int>();
 
         public int currentVertCount => _vertices.Count;
-        public int currentIndexCount => _indices.Count;
 
         public void AddVert(UIVertex v) => _vertices.Add(v);
 
@@ -323,8 +303,6 @@ namespace UnityEngine.UI
             _indices.Add(idx2);
         }
 
-        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = _vertices[i];
-        public void SetUIVertex(UIVertex vertex, int i) => _vertices[i] = vertex;
 
         public void GetUIVertexStream(List<UIVertex> stream)
         {
