@@ -12,7 +12,7 @@ public class Test_07 : MonoBehaviour {
     public Transform[] Trans;
 	// Use this for initialization
 	void Start () {
-		
+		StartCoroutine(DoBezier());
 	}
     private IEnumerator DoBezier()
     {

@@ -145,6 +145,20 @@ public class TryOutTests : GameTest
     }
 
     [Fact]
+    public void Test07MovesItsTargetAlongTheCurveToTheLastControlPointInTenSeconds()
+    {
+        var points = new[] { new Vector3(0, 0, 0), new Vector3(40, 100, 0), new Vector3(100, 0, 20) };
+        var trans = points.Select(p => { var t = new GameObject("Point").transform; t.position = p; return t; }).ToArray();
+        var target = new GameObject("Target").transform;
+        Stage.Attach<Test_07>(new GameObject("Mover"), m => { m.Target = target; m.Trans = trans; });
+
+        Player.RunFor(5);
+        Assert.True(Vector3.Distance(target.position, BezierHelper.GetBezierPoint(0.5f, points.ToList())) < 1, target.position.ToString());
+        Player.RunFor(5.1f);
+        Assert.Equal(points[2], target.position);
+    }
+
+    [Fact]
     public void Test02RaycastsTheUiUnderTheHeldMouse()
     {
         var canvas = Stage.Canvas();
