@@ -1,8 +1,8 @@
 /*
  * Pulses the alpha of a Graphic or a SpriteRenderer on the same object from 1 to 0 and back,
  * endlessly, whenever the component is enabled. The chosen type decides which component is
- * tweened. Changing it through SetAlphaComponentType restarts the pulse on the new target, and
- * disabling kills the tween on the current one.
+ * tweened. Changing it through SetAlphaComponentType stops the pulse on the old target and
+ * starts it on the new one, and disabling kills the tween on the current one.
  */
 using DG.Tweening;
 using UnityEngine;
@@ -51,6 +51,7 @@ public class AlphaAnimation : MonoBehaviour
 
     public void SetAlphaComponentType(EAlphaComponentType alphaComponentType)
     {
+        OnDisable(); // stops the pulse on the old target
         AlphaComponentType = alphaComponentType;
         DoAnimation();
     }

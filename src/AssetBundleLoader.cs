@@ -81,7 +81,7 @@ class AssetBundleLoader : BaseResourceLoader
         }
         yield return LoadSingleABAsync(atlasName);
         var cachedABInfo = GetCachedABInfo(atlasName);
-        if(cachedABInfo == null)
+        if(cachedABInfo == null || cachedABInfo.AB == null)
         { 
             onComplete?.Invoke(false);
             yield break;
@@ -93,7 +93,7 @@ class AssetBundleLoader : BaseResourceLoader
         foreach (var asset in abReq.allAssets)
         {
             AssetInfo assetInfo = new AssetInfo(asset, ABAssetLoadState.Loaded, asset.name);
-            cachedABInfo.AssetDic.Add(asset.name, assetInfo);
+            cachedABInfo.AssetDic[asset.name] = assetInfo;
         }
         LogUtil.Log("成功加载atlas:" + atlasName);
         onComplete?.Invoke(true);
@@ -112,6 +112,11 @@ class AssetBundleLoader : BaseResourceLoader
         if (cachedABInfo.AB == null)
         {
             cachedABInfo.AB = LoadSingleAB(cachedABInfo.Name);
+            if (cachedABInfo.AB == null)
+            {
+                LogUtil.LogError("加载资源失败,assetName = " + assetName);
+                return default(T);
+            }
             cachedABInfo.LoadState = AssetLoadState.Loaded;
         }
         cachedABInfo.AssetDic.TryGetValue(assetName, out AssetInfo info);
@@ -160,7 +165,8 @@ class AssetBundleLoader : BaseResourceLoader
             }
         }
         info.AB = AssetBundle.LoadFromFile(info.LoadInfo.LoadUrl); // kept, so a dependency loaded here is not loaded twice
-        info.LoadState = AssetLoadState.Loaded;
+        if (info.AB != null)
+            info.LoadState = AssetLoadState.Loaded;
         return info.AB;
     }
 
@@ -259,7 +265,7 @@ class AssetBundleLoader : BaseResourceLoader
         yield return LoadSingleABAsync(abName);
 
         CachedABInfo cachedABInfo = GetCachedABInfo(abName);
-        if(cachedABInfo == null)
+        if(cachedABInfo == null || cachedABInfo.AB == null)
         {
             handleCallback(null, null, false);
             yield break;
@@ -272,8 +278,10 @@ class AssetBundleLoader : BaseResourceLoader
             cachedABInfo.AssetDic.Add(assetReqInfo.AssetName, assetInfo);
             var req = cachedABInfo.AB.LoadAssetAsync(assetReqInfo.AssetName);
             yield return req;
-            if (!req.isDone)
+            if (!req.isDone || req.asset == null)
             {
+                assetInfo.LoadState = ABAssetLoadState.LoadFailed;
+                cachedABInfo.AssetDic.Remove(assetReqInfo.AssetName);
                 LogUtil.LogWarning("加载资源失败,abName = " + abName + ",AssetName = " + assetReqInfo.AssetName);
                 handleCallback(null, null, false);
                 yield break;
@@ -392,7 +400,7 @@ class AssetBundleLoader : BaseResourceLoader
             cachedInfo.LoadState = AssetLoadState.Loading;
             AssetBundleCreateRequest bundleReq = AssetBundle.LoadFromFileAsync(cachedInfo.LoadInfo.LoadUrl);
             yield return bundleReq;
-            if (!bundleReq.isDone)
+            if (!bundleReq.isDone || bundleReq.assetBundle == null)
             {
                 LogUtil.LogError("加载bundle失败，abName：" + abName);
                 cachedInfo.LoadState = AssetLoadState.None;

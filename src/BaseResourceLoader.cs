@@ -30,14 +30,14 @@ public abstract class BaseResourceLoader : MonoBehaviour
     protected abstract IEnumerator DoLoadAtlasAsync(string atlasName, string groupName, Action<bool> onComplete);
 
     /// <summary>
-    /// onFinished runs right after OnInit, before the loading counter is reset and the periodic
-    /// release check is scheduled.
+    /// The loading counter is reset before onFinished runs, so loads it starts are counted; the
+    /// periodic release check is scheduled after it.
     /// </summary>
     public void Init(Action onFinished)
     {
+        _assetLoadingCount = 0;
         OnInit();
         onFinished?.Invoke(); // 完成就执行回调
-        _assetLoadingCount = 0;
         InvokeRepeating(nameof(DoAssetReleaseCheck), 30f, 60f);
     }
 
@@ -55,16 +55,18 @@ public abstract class BaseResourceLoader : MonoBehaviour
 
         var totalLoadAssetCount = atlasNameList.Count;
         var loadCompleteCount = 0;
+        var allSuccess = true;
         for (var ii = 0; ii < totalLoadAssetCount; ii++)
         {
             // Every atlas coroutine starts at once; onComplete fires once, when the count of
-            // finished coroutines reaches the list length.
+            // finished coroutines reaches the list length, with false if any atlas failed.
             StartCoroutine(DoLoadAtlasAsync(atlasNameList[ii], groupName, (success) =>
             {
                 loadCompleteCount++;
+                allSuccess &= success;
                 if (loadCompleteCount >= totalLoadAssetCount)
                 {
-                    onComplete?.Invoke(true);
+                    onComplete?.Invoke(allSuccess);
                 }
             }));
         }

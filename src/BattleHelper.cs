@@ -149,19 +149,19 @@ public static class BattleHelper
         }
         else if (colorType == ENumberColor.Blue)
         {
-            result = Color.yellow;
+            result = Color.blue;
         }
         else if (colorType == ENumberColor.Green)
         {
-            result = Color.yellow;
+            result = Color.green;
         }
         else if (colorType == ENumberColor.Orange)
         {
-            result = Color.yellow;
+            result = new Color(1f, 0.5f, 0f);
         }
         else if (colorType == ENumberColor.Purple)
         {
-            result = Color.yellow;
+            result = new Color(0.5f, 0f, 0.5f);
         }
         else if (colorType == ENumberColor.DefaultColor)
         {

@@ -163,6 +163,7 @@ public static class FileHelper
         }
 
         byte[] bytes = request.downloadHandler.data;
+        request.Dispose();
         if(decode) {
             Decode(ref bytes);
         }
@@ -184,7 +185,8 @@ public static class FileHelper
     {
         // Blocks the calling thread, sleeping about 1 ms per poll, until the request is done,
         // reports an error, or 5000 polls pass; the request's own timeout is 5 seconds. The
-        // request is returned in every case, so callers get whatever data it holds.
+        // request is returned in every case, so callers get whatever data it holds; they dispose it
+        // once read.
         UnityWebRequest request = new UnityWebRequest(url);
         request.timeout = 5;
         request.downloadHandler = new DownloadHandlerBuffer();
@@ -266,8 +268,10 @@ public static class FileHelper
                 return null;
             }
 
-            // The settings must be a flat JSON object of string keys mapped to string values.
-            _configDic = JsonHelper.DeserializeObject<Dictionary<string, string>>(request.downloadHandler.text);
+            // The settings must be a flat JSON object of string keys mapped to string values; a
+            // missing or empty file leaves the cache empty.
+            _configDic = JsonHelper.DeserializeObject<Dictionary<string, string>>(request.downloadHandler.text) ?? new Dictionary<string, string>();
+            request.Dispose();
         }
 
         string val;

@@ -164,8 +164,8 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
         StartCoroutine(DoRequest(requestMsg, () =>
         {
             // ClearQueue may have emptied the queue while this request was in flight; then nothing
-            // is dequeued or resent.
-            if (_requestQueue.Count <= 0)
+            // is dequeued or resent, even when a newer request heads the queue by now.
+            if (_requestQueue.Count <= 0 || _requestQueue.Peek() != requestMsg)
             {
                 return;
             }
@@ -303,6 +303,7 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 requestMsg.State = EHttpRequestState.Failed;
             }
         }
+        request.Dispose();
 
         // The router request completes one frame later than other requests.
         if (requestMsg.ProtoId == PROTO_ID_ROUTER)

@@ -106,6 +106,7 @@ public static class LanguageLoader
                 fontResourceName = "BRLNSDB";
                 break;
             case ELanguageType.Zh_tw:
+                fontResourceName = "FONT_RZ";
                 break;
             default:
                 fontResourceName = "FONT_RZ";

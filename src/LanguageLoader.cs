@@ -30,14 +30,16 @@ public class TextLoadedLanguage : BaseLoadedLanguage
 {
     public override void LoadText(string value, Font font = null)
     {
-        // The second check uses Unity's null test, so a destroyed Text is skipped as well.
+        // The second check uses Unity's null test, so a destroyed Text is skipped as well. Without
+        // a font the label keeps the one it has.
         if (Target.Target != null)
         {
             Text txtTarget = Target.Target as Text;
             if (txtTarget != null)
             {
                 txtTarget.text = value;
-                txtTarget.font = font;
+                if (font != null)
+                    txtTarget.font = font;
             }
         }
     }

@@ -27,13 +27,14 @@ public class Permanent_Shade : SingletonWindow<Permanent_Shade>, ISingletonWindo
         Show();
         if (!playAnim)
         {
+            Img_Shade.DOKill();
             Img_Shade.SetAlpha(alpha);
             onComplete?.Invoke();
         }
         else
         {
-            // Kills any running fade so that a pending Close tween cannot close the window during
-            // this Show.
+            // Kills any running fade, as the branch above does, so that a pending Close tween
+            // cannot close the window during this Show.
             Img_Shade.DOKill();
             Img_Shade.SetAlpha(0f);
             Img_Shade.DOFade(alpha, 0.3f).onComplete = () => { onComplete?.Invoke(); };

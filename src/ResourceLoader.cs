@@ -120,7 +120,7 @@ class ResourceLoader : BaseResourceLoader
                     cachedInfo.LoadState = AssetLoadState.Loading;
                     var request = Resources.LoadAsync(assetLoadPath);
                     yield return request;
-                    if (request.isDone)
+                    if (request.isDone && request.asset != null)
                     {
                         cachedInfo.AssetObject = request.asset;
                         cachedInfo.LoadState = AssetLoadState.Loaded;

@@ -32,6 +32,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
 
     /// <summary>
     /// 检测是否需要更新
+    /// onFinished gets the changed bundles, or null when the check fails.
     /// </summary>
     public void CheckUpdateAsync(Action<Dictionary<string, SingleBundleInfo>> onFinished)
     {
@@ -49,6 +50,8 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (request.error != null)
         {
             LogUtil.LogError("下载AssetBundle版本文件时发生错误，url:" + abConfigUrl + ",error:" + request.error);
+            request.Dispose();
+            onFinished?.Invoke(null);
             yield break;
         }
 
@@ -62,6 +65,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (updateAllBundleInfo == null)
         {
             LogUtil.LogError("下载AssetBundle版本文件解析出来是空值！");
+            onFinished?.Invoke(null);
             yield break;
         }
 
@@ -69,6 +73,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (string.IsNullOrEmpty(localText))
         {
             LogUtil.LogError(PathTool.ABConfigPath_WWW + "文件夹没有ABconfig.json文件！");
+            onFinished?.Invoke(null);
             yield break;
         }
 
@@ -84,6 +89,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (persistentAllBundleInfo == null)
         {
             LogUtil.LogError("缓存文件夹下ABconfig.json文件格式错误！");
+            onFinished?.Invoke(null);
             yield break;
         }
 

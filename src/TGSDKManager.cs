@@ -97,6 +97,10 @@ public class TGSDKManager : SingletonBehaviour<TGSDKManager>
 
             TGSDK.ShowAd(sceneId);
         }
+        else
+        {
+            onFailed?.Invoke();
+        }
     }
 
 }

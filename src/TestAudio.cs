@@ -1,6 +1,7 @@
 /*
  * Loads an audio clip and a texture from Resources, plays the clip on a new AudioSource and shows
- * the texture on Target, then destroys each loaded asset immediately.
+ * the texture on Target, then destroys the copy it instantiated of each; the loaded assets stay
+ * in use.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,18 +12,18 @@ public class TestAudio: MonoBehaviour
     private void Start()
     {
         var clip = Resources.Load<AudioClip>("AssetBundles/Sounds/bgm/bgm_olaf_game");
-        Instantiate(clip);
+        var clipCopy = Instantiate(clip);
         var audio = gameObject.AddComponent<AudioSource>();
         audio.clip = clip;
         audio.Play();
         // The true argument allows DestroyImmediate to destroy an asset rather than only a scene
-        // object.
-        DestroyImmediate(clip, true);
+        // object; only the copy goes, so the clip keeps playing.
+        DestroyImmediate(clipCopy, true);
 
         var tex2D = Resources.Load<Texture2D>("AssetBundles/TestTexture2D/12");
-        Instantiate(tex2D);
+        var tex2DCopy = Instantiate(tex2D);
         Target.texture = tex2D;
-        DestroyImmediate(tex2D, true);
+        DestroyImmediate(tex2DCopy, true);
     }
     // Update is called once per frame
     private void Update()

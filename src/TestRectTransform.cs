@@ -39,13 +39,14 @@ public class TestRectTransform : MonoBehaviour
         else if ((b * b) - 4 * a * c == 0)
         {
             x1 = (-b + Math.Sqrt(b * b - 4 * a * c)) / (2 * a);
+            x2 = x1;
         }
         else
         {
             LogUtil.LogError(string.Format("此参数下的一元二次方程无解,{0},{1},{2}", a, b, c));
             return 0;
         }
-        LogUtil.Log(string.Format("此参数下的一元二次方程解:,x1 = {0},x2 = {1}", x1, x1));
+        LogUtil.Log(string.Format("此参数下的一元二次方程解:,x1 = {0},x2 = {1}", x1, x2));
         return x1;
     }
     // Update is called once per frame

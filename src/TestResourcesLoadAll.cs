@@ -42,6 +42,7 @@ public class TestResourcesLoadAll : MonoBehaviour
         yield return asyncOperation;
         // GetContent extracts the bundle from the finished request.
         var bundle = DownloadHandlerAssetBundle.GetContent(request);
+        request.Dispose();
         Debug.Log("success--Load");
         bundle.Unload(true);
         

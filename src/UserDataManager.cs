@@ -3,7 +3,7 @@
  * PathTool.UserDataPath. On wake it reads the file, or builds a fresh save when no file exists.
  * Every mutator sets a dirty flag instead of writing at once. A repeating timer writes dirty data
  * asynchronously, and OnDestroy writes it synchronously. The _isSavingUserData flag keeps two
- * writes from running at the same time.
+ * async writes from running at the same time.
  */
 using ProtoBuf;
 using System;
@@ -167,13 +167,14 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
     /// <summary>
     /// 新建新的本地存档
     /// </summary>
-    /// <param name="userId"> 新的UserId</param>
+    /// <param name="userId"> 新的UserId; empty keeps the device identifier</param>
     private void CreateNewLocalArchive(string userId = "")
     {
         LogUtil.Log("新建用户数据");
         UserData = new UserData();
         UserData.SetDefaultData();
-        UserData.UserId = userId;
+        if (!string.IsNullOrEmpty(userId))
+            UserData.UserId = userId;
         // Listeners get this message before the dirty flag is set.
         MessageDispatcher.SendMessage("CREATE_NEW_USER_DATA");
 
@@ -203,8 +204,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         if (_userDataDirty && UserData != null)
         {
             string archive = JsonHelper.SerializeObject(UserData);
-            // SaveArchive still returns early if an async write is pending, so this blocking write
-            // is skipped in that case.
+            // Goes ahead even while an async write is pending, so the last changes reach the file.
             SaveArchive(archive, null, true);
             return;
         }
@@ -261,7 +261,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
             return;
         }
 
-        if (_isSavingUserData)
+        if (_isSavingUserData && !sync)
         {
             LogUtil.Log("设置客户端存档失败,正在保存存档!");
             return;
@@ -280,7 +280,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         else
         {
             // Set only for async writes and cleared in the completion callback. Until then every
-            // other SaveArchive call returns early.
+            // other async SaveArchive call returns early.
             _isSavingUserData = true;
             FileHelper.WriteStringToFileAsync(path, archive, () =>
             {

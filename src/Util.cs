@@ -267,7 +267,7 @@ public static class Util {
             return null;
         }
         //自己项目中的实现
-        var interfaceList = (string.IsNullOrEmpty(assemblyName) ? targetType.Assembly : Assembly.Load("Assembly-CSharp")).GetTypes().Where(item => {
+        var interfaceList = (string.IsNullOrEmpty(assemblyName) ? targetType.Assembly : Assembly.Load(assemblyName)).GetTypes().Where(item => {
             return targetType.IsAssignableFrom(item) && targetType != item;
         }).ToList();
         return interfaceList;
@@ -284,7 +284,7 @@ public static class Util {
             return null;
         }
         //自己项目中的实现
-        var attributeList = (string.IsNullOrEmpty(assemblyName) ? targetAtt.Assembly : Assembly.Load("Assembly-CSharp")).GetTypes().Where(item => {
+        var attributeList = (string.IsNullOrEmpty(assemblyName) ? targetAtt.Assembly : Assembly.Load(assemblyName)).GetTypes().Where(item => {
             // The false argument means only types that declare the attribute directly are
             // returned, not ones inheriting it from a base class.
             return item.GetCustomAttribute(targetAtt, false) != null;
@@ -424,11 +424,11 @@ public static class Util {
 				return -1f;
 			}
 			if (particleSystem.emission.enabled) {
-                // Each system lasts its start delay plus the longer of emission duration and
-                // particle lifetime, e.g. delay 0.5, duration 2, lifetime 3 gives 3.5; the
-                // effect's length is the largest such value, and stays -1 if no system has
-                // emission enabled.
-                float curDuration = particleSystem.main.startDelayMultiplier + Mathf.Max(particleSystem.main.duration, particleSystem.main.startLifetimeMultiplier);
+                // Each system lasts its start delay plus its emission duration plus the particle
+                // lifetime, as the last particle emitted lives that long, e.g. delay 0.5,
+                // duration 2, lifetime 3 gives 5.5; the effect's length is the largest such
+                // value, and stays -1 if no system has emission enabled.
+                float curDuration = particleSystem.main.startDelayMultiplier + particleSystem.main.duration + particleSystem.main.startLifetimeMultiplier;
 				if (curDuration > result) {
 					result = curDuration;
 				}
@@ -491,11 +491,14 @@ public static class Util {
 		if (!activeBeforeSet) {
 			obj.SetActive(true);
 		}
-		Canvas c = AddCanvas(obj);
-		// Repeated here because AddCanvas leaves a pre-existing Canvas untouched.
-		c.enabled = true;
-		c.overrideSorting = true;
-		c.sortingOrder = sortingOrder;
+		// Without addCanvasIfNeed, only a Canvas the object already has is set.
+		Canvas c = addCanvasIfNeed ? AddCanvas(obj) : obj.GetComponent<Canvas>();
+		if (c != null) {
+			// Repeated here because AddCanvas leaves a pre-existing Canvas untouched.
+			c.enabled = true;
+			c.overrideSorting = true;
+			c.sortingOrder = sortingOrder;
+		}
 
 		if (!activeBeforeSet) {
 			obj.SetActive(false);
@@ -591,7 +594,7 @@ public static class Util {
 		float time = 0;
 		// First phase waits for layer 0 to enter the named state, giving up with an error after
 		// about one second of accumulated delta time.
-		while (!ani.GetCurrentAnimatorStateInfo(0).IsName(animatorName)) {
+		while (ani == null || !ani.GetCurrentAnimatorStateInfo(0).IsName(animatorName)) {
 			if (ani == null || !ani.gameObject.activeInHierarchy) {
 				yield break;
 			}
@@ -604,7 +607,7 @@ public static class Util {
 		}
 		// Second phase waits until normalizedTime reaches 1, i.e. one full pass of the state,
 		// which a looping state also reaches after its first loop.
-		while (ani.GetCurrentAnimatorStateInfo(0).normalizedTime < 1) {
+		while (ani == null || ani.GetCurrentAnimatorStateInfo(0).normalizedTime < 1) {
 			if (ani == null || !ani.gameObject.activeInHierarchy) {
 				yield break;
 			}

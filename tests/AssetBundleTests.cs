@@ -143,6 +143,38 @@ public class AssetBundleTests : GameTest
     }
 
     [Fact]
+    public void AnAtlasLoadsTwiceAndAFailedOneIsReported()
+    {
+        var loader = NewLoader();
+        bool? once = null, again = null;
+        loader.LoadAtlasAsync(new List<string> { "common_icon_asset" }, "g", ok => once = ok);
+        loader.LoadAtlasAsync(new List<string> { "common_icon_asset", "no_such_atlas" }, "g", ok => again = ok);
+        Assert.True(StepUntil(() => once != null && again != null));
+        Assert.Equal((true, false), (once.Value, again.Value));
+    }
+
+    [Fact]
+    public void ABundleThatFailsToLoadGivesNoAssetAndLoadsOnceFree()
+    {
+        var loader = NewLoader();
+        var taken = AssetBundle.LoadFromFile(Shipped + "/AssetBundles/items"); // the loader's copy is refused
+        Assert.Null(loader.LoadAsset<GameObject>("Sol_Level", null, null, false));
+        Dictionary<string, Object> loaded = null;
+        void LoadAsync()
+        {
+            loaded = null;
+            loader.LoadAssetAsync(new List<string> { "Sol_Level" }, d => loaded = d, "g");
+            Assert.True(StepUntil(() => loaded != null));
+        }
+        LoadAsync();
+        Assert.Null(loaded["Sol_Level"]);
+
+        taken.Unload(true);
+        LoadAsync();
+        Assert.NotNull(loaded["Sol_Level"]);
+    }
+
+    [Fact]
     public void ClosedPagesAndUnusedBundlesAreUnloadedByTheReleaseCheck()
     {
         StartGame(AB);
@@ -248,6 +280,10 @@ public class AssetBundleTests : GameTest
     {
         Serve(("sounds", File.ReadAllText(Shipped + "/AssetBundles/sounds")));
         StartGame(AB, UseUpdates);
+        var failed = new Dictionary<string, SingleBundleInfo>();
+        ResourceUpdateManager.instance.SetAbServerUrl(_server.Url + "nowhere");
+        ResourceUpdateManager.instance.CheckUpdateAsync(c => failed = c);
+        Assert.True(StepUntil(() => failed == null));
         Assert.Empty(Check());
         Assert.Equal(File.ReadAllText(Shipped + "/ABconfig.json"), File.ReadAllText(Path.Combine(SaveFolder, "ABconfig.json")));
     }

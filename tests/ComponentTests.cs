@@ -106,6 +106,25 @@ public class ComponentTests : GameTest
 
         Assert.Equal(("Level 7", "BRLNSDB"), (level.text, level.font.name));
         Assert.Equal(("42", "BRLNSDB"), (plain.text, plain.font.name));
+
+        GameManager.instance.LanguageType = ELanguageType.Zh_tw;
+        LanguageLoader.ReloadAllLoadedLanguage();
+        Assert.Equal("FONT_RZ", level.font.name);
+        new TextLoadedLanguage { Target = new WeakReference(level) }.LoadText("8");
+        Assert.Equal(("8", "FONT_RZ"), (level.text, level.font.name));
+    }
+
+    [Fact]
+    public void ShadeShownWithoutAFadeOutlastsAnEarlierClosingFade()
+    {
+        StartGame();
+        var shade = SingletonWindow<Permanent_Shade>.instance;
+        shade.Show(false, 0.85f, null);
+        shade.Close(true, 0.85f, null);
+        shade.Show(false, 0.5f, null);
+        Player.RunFor(0.5f);
+        Assert.True(shade.IsShow());
+        Assert.Equal(0.5f, shade.Img_Shade.color.a, 3);
     }
 
     [Fact]

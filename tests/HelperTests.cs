@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using DG.Tweening;
 using UnityEngine;
@@ -46,6 +47,13 @@ public class HelperTests : GameTest
         Assert.Equal(raw, Util.GZipDecompressString(packed));
         Assert.Equal("", Util.GZipCompressString(""));
         Assert.Equal("", Util.GZipDecompressString(null));
+    }
+
+    [Fact]
+    public void TypeListsSearchTheAssemblyNamed()
+    {
+        Assert.Contains(typeof(Transform), Util.GetInterfaceList(typeof(Component), "UnityEngine"));
+        Assert.Empty(Util.GetAttributeList(typeof(AutoCreateOnGameStartAttribute), "UnityEngine"));
     }
 
     [Fact]
@@ -89,6 +97,9 @@ public class HelperTests : GameTest
         Player.RunFrame(1f / 60f);
         Assert.Empty(panel.GetComponents<Canvas>());
         Assert.Empty(panel.GetComponents<GraphicRaycaster>());
+
+        Util.SetCanvasSortingOrder(panel, 4, false);
+        Assert.Empty(panel.GetComponents<Canvas>());
     }
 
     [Fact]
@@ -221,6 +232,13 @@ public class HelperTests : GameTest
     }
 
     [Fact]
+    public void NumberColoursAreDrawnDistinct()
+    {
+        var colours = Enum.GetValues<ENumberColor>().Select(BattleHelper.GetColor).ToList();
+        Assert.Equal(colours.Count, colours.Distinct().Count());
+    }
+
+    [Fact]
     public void QualityColoursAndHtmlStringsAgree()
     {
         for (var quality = 0; quality <= 6; quality++)
@@ -307,7 +325,7 @@ public class HelperTests : GameTest
     }
 
     [Fact]
-    public void GameConfigIsReadOnce()
+    public void GameConfigIsReadOnceAndAMissingFileHoldsNoKeys()
     {
         using var logs = new LogCapture();
         Assert.Equal("Log", FileHelper.ReadGameConfig("LogLevel"));
@@ -316,6 +334,21 @@ public class HelperTests : GameTest
         Assert.Null(FileHelper.ReadGameConfig("NoSuchKey"));
         Assert.DoesNotContain(logs.Lines, l => l.StartsWith("url = "));
         Assert.Contains("gameconfig文件没有NoSuchKey键值对", logs.Lines);
+
+        var dataPath = typeof(Application).GetField("_dataPath", BindingFlags.Static | BindingFlags.NonPublic);
+        var cache = typeof(FileHelper).GetField("_configDic", BindingFlags.Static | BindingFlags.NonPublic);
+        var assets = Application.dataPath;
+        dataPath.SetValue(null, SaveFolder);
+        cache.SetValue(null, new Dictionary<string, string>());
+        try
+        {
+            Assert.Null(FileHelper.ReadGameConfig("LogLevel"));
+        }
+        finally
+        {
+            dataPath.SetValue(null, assets);
+            cache.SetValue(null, new Dictionary<string, string>());
+        }
     }
 
     #endregion

@@ -347,6 +347,7 @@ public class PlayTests : GameTest
         Player.Reset();
         StartGame();
         Assert.Equal((true, 1), (Data.UserData.IsCheating, Data.UserData.AdsCount));
+        Assert.Equal(UnityEngine.SystemInfo.deviceUniqueIdentifier, Data.UserData.UserId);
         Do("click Page_City/SafePanel/Btn_StartGame");
         Assert.Contains("Img_Cheating", Shown());
         Do("click Page_DifficultyChoose/SafePanel/Tran_Difficulties/Sol_Difficulty(Clone)[0]");

@@ -1,6 +1,7 @@
 /*
  * The platform SDK through AndroidPlatformSender and the device stand-in: sign-in accepts,
- * billing answers unpaid, and the answers come back as SDK_CALL_BACK_* messages.
+ * billing answers unpaid, and the answers come back as SDK_CALL_BACK_* messages. An ad that the
+ * ad service can't show reports a failure.
  */
 using System.Collections.Generic;
 using Xunit;
@@ -35,6 +36,16 @@ public class SdkTests : GameTest
             (DispatcherName.SDK_CALL_BACK_LOG_OUT, "success"),
             (DispatcherName.SDK_CALL_BACK_QUIT_GAME, "success"),
         }, _heard);
+    }
+
+    [Fact]
+    public void AnAdThatCannotShowReportsAFailure()
+    {
+        StartGame();
+        typeof(Together.TGSDK).GetField("_initialized", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+        var failed = 0;
+        TGSDKManager.instance.PlayAds(TGSDKSceneId.SCENE_OPEN_CHEATING, null, () => failed++);
+        Assert.Equal(1, failed);
     }
 
     [Fact]

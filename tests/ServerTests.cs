@@ -103,6 +103,18 @@ public class ServerTests : GameTest
     }
 
     [Fact]
+    public void ARequestClearedInFlightLeavesTheNextQueuedOneQueued()
+    {
+        Start();
+        SetRoutes(("Login", _server.Url + "login"));
+        Http.HttpRequest<ProtoResponseBase>("Login");
+        Http.ClearQueue();
+        Http.HttpRequest<ProtoResponseBase>("Nowhere");
+        Assert.True(StepUntil(() => _replies.Count == 1));
+        Assert.Equal("Nowhere", Assert.Single(Queued).ProtoId);
+    }
+
+    [Fact]
     public void ProtoIdWithoutUrlEndsAsNoUrl()
     {
         Start();

@@ -113,17 +113,15 @@ public class TryOutTests : GameTest
     }
 
     [Fact]
-    public void TestAudioPlaysAndShowsResourcesThenDestroysThem()
+    public void TestAudioPlaysAndShowsResourcesAndDestroysOnlyItsCopies()
     {
         var target = new GameObject("Target", typeof(RawImage)).GetComponent<RawImage>();
         var tester = Stage.Attach<TestAudio>(new GameObject("Tester"), t => t.Target = target);
         Player.RunFrame(1f / 60f);
         var source = tester.GetComponent<AudioSource>();
 
-        Assert.NotNull(source);
-        Assert.True(source.clip == null && !ReferenceEquals(source.clip, null));
-        Assert.False(source.isPlaying);
-        Assert.True(target.texture == null && !ReferenceEquals(target.texture, null));
+        Assert.True(source.clip != null && source.isPlaying);
+        Assert.True(target.texture != null);
     }
 
     [Fact]
