@@ -166,7 +166,7 @@ public class AudioManager : SingletonBehaviour<AudioManager>
         if (myAudioSource == null)
         {
             myAudioSource = new MyAudioSource();
-            var audioClip = SingletonBehaviour<ResourceManager>.instance.LoadAsset<AudioClip>(audioName, null, "", false);
+            var audioClip = ResourceManager.instance.LoadAsset<AudioClip>(audioName, null, "", false);
             if (audioClip == null)
             {
                 LogUtil.LogWarning("PlayAudio失败，音频资源加载失败,audioName:" + audioName);
@@ -396,7 +396,7 @@ public class AudioManager : SingletonBehaviour<AudioManager>
 
     private string GetBgName()
     {
-        var currentScene = SingletonBehaviour<UIController>.instance.CurrentSceneType;
+        var currentScene = UIController.instance.CurrentSceneType;
         var bgName = "";
         // Any scene type other than City, Launch and Battle throws, and the exception reaches the
         // caller of PlayBgByCurrentSceneType, StopBgByCurrentSceneType or the CanPlayBgAudio

@@ -106,7 +106,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         LogUtil.Log("Application.persistentDataPath = " + Application.persistentDataPath);
         LogUtil.Log("Application.streamingAssetsPath = " + Application.streamingAssetsPath);
         //先初始化资源系统
-        SingletonBehaviour<ResourceManager>.instance.Init(() =>
+        ResourceManager.instance.Init(() =>
         {
             CreateAfterResourceInit();
             CreateSingletonWindow();
@@ -152,10 +152,10 @@ public class GameManager : SingletonBehaviour<GameManager>
     void StartGame()
     {
         LogUtil.Log("StartGame");
-        SingletonWindow<Permanent_GoldenFinger>.instance.Show();
+        Permanent_GoldenFinger.instance.Show();
         MemoryHelper.DoAnotherDayCheck();
         MemoryHelper.SetLastGameTime();
-        SingletonBehaviour<SceneLoader>.instance.ChangeScene2City(() =>
+        SceneLoader.instance.ChangeScene2City(() =>
         {
             _splashWindow.SetActive(false);
             Destroy(_splashWindow);
@@ -254,7 +254,7 @@ public class GameManager : SingletonBehaviour<GameManager>
             windowNameList.Add(windowName);
         }
 
-        SingletonBehaviour<ResourceManager>.instance.LoadAssetAsync(windowNameList,  (objList) =>
+        ResourceManager.instance.LoadAssetAsync(windowNameList,  (objList) =>
         {
             int count = objList.Count;
             for (var i = 0; i < count; i++)

@@ -107,7 +107,7 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         // The request is dropped when GameManager reports no network; the reachability check below
         // only logs a warning.
-        if (!SingletonBehaviour<GameManager>.instance.HasNetwork)
+        if (!GameManager.instance.HasNetwork)
         {
             return;
         }
@@ -251,7 +251,7 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         if (requestMsg.IsShowLoading)
         {
-            SingletonWindow<Permanent_CircleLoading>.instance.Show();
+            Permanent_CircleLoading.instance.Show();
         }
         
         yield return request.SendWebRequest();
@@ -313,7 +313,7 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         if (requestMsg.IsShowLoading)
         {
-            SingletonWindow<Permanent_CircleLoading>.instance.Close();
+            Permanent_CircleLoading.instance.Close();
         }
 
         // Runs on every outcome, so LoopRequest always gets to choose between dequeue and resend.

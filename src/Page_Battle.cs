@@ -91,7 +91,7 @@ public class Page_Battle : UIBase
             return;
         }
 
-        if (!SingletonBehaviour<UserDataManager>.instance.CheckIsLevelUnlock(levelId))
+        if (!UserDataManager.instance.CheckIsLevelUnlock(levelId))
         {
             LogUtil.LogError($"开始游戏失败,关卡{levelId}未解锁!");
             return;
@@ -182,7 +182,7 @@ public class Page_Battle : UIBase
     private void LoadCommitInfo()
     {
         int max = _levelConfig.CommitLimit;
-        if (max == -1 || SingletonBehaviour<UserDataManager>.instance.UserData.IsCheating)
+        if (max == -1 || UserDataManager.instance.UserData.IsCheating)
         {
             Txt_CommitTimes.text = "无限次";
             return;
@@ -449,7 +449,7 @@ public class Page_Battle : UIBase
                 _enteredNumbers[i].UpdateIndex(i);
             }
         }
-        SingletonBehaviour<UIController>.instance.BlockInteract(true);
+        UIController.instance.BlockInteract(true);
         _step += _enteredNumbers.Count;
         if (!ContainsTag(EBattleTag.逆向))
         {
@@ -517,7 +517,7 @@ public class Page_Battle : UIBase
 
     private void DoGameOverCheck()
     {
-        SingletonBehaviour<UIController>.instance.BlockInteract(false);
+        UIController.instance.BlockInteract(false);
         LogUtil.Log("DoGameOverCheck!!!");
         bool success;
         if (!ContainsTag(EBattleTag.双目标))
@@ -560,7 +560,7 @@ public class Page_Battle : UIBase
             return true;
         }
         //作弊模式
-        if (SingletonBehaviour<UserDataManager>.instance.UserData.IsCheating)
+        if (UserDataManager.instance.UserData.IsCheating)
         {
             return true;
         }
@@ -580,24 +580,24 @@ public class Page_Battle : UIBase
     {
         LogUtil.Log($"GameOver!!! success = {success}");
         _gameState = EGameState.GameOver;
-        SingletonBehaviour<UIController>.instance.BlockInteract(true);
+        UIController.instance.BlockInteract(true);
         DOVirtual.DelayedCall(0.5f, () =>
         {
-            SingletonBehaviour<UIController>.instance.BlockInteract(false);
+            UIController.instance.BlockInteract(false);
             if (success)
             {
-                SingletonBehaviour<UserDataManager>.instance.UpdateLevelData(_levelConfig.Id, _step, _commitTimes);
-                SingletonBehaviour<UIController>.instance.ShowWindow(nameof(Page_BattleSuccess), new object[] { _step });
+                UserDataManager.instance.UpdateLevelData(_levelConfig.Id, _step, _commitTimes);
+                UIController.instance.ShowWindow(nameof(Page_BattleSuccess), new object[] { _step });
             }
             else
             {
                 if (!ContainsTag(EBattleTag.双目标))
                 {
-                    SingletonBehaviour<UIController>.instance.ShowWindow(nameof(Page_BattleFailed), new object[] { _value1.CurrentNumber });
+                    UIController.instance.ShowWindow(nameof(Page_BattleFailed), new object[] { _value1.CurrentNumber });
                 }
                 else
                 {
-                    SingletonBehaviour<UIController>.instance.ShowWindow(nameof(Page_BattleFailed), new object[] { _value1.CurrentNumber, _value2.CurrentNumber });
+                    UIController.instance.ShowWindow(nameof(Page_BattleFailed), new object[] { _value1.CurrentNumber, _value2.CurrentNumber });
                 }
             }
         });
@@ -751,7 +751,7 @@ public class Sol_ClickNumber : MonoBehaviour
         Data = new ClickedNumberData(BattleHelper.ConvertOperator(operatorStr), BattleHelper.ConvertColor(colorStr), number, numberToShow);
         LogUtil.Log($"生成点击数字数据,Data = {Data}");
         Txt_Number.text = numberToShow;
-        SingletonBehaviour<SpriteLoader>.instance.LoadSprite(Img_Frame, GetColorSpriteName(color));
+        SpriteLoader.instance.LoadSprite(Img_Frame, GetColorSpriteName(color));
     }
 
     private string GetColorSpriteName(ENumberColor colorType)
@@ -796,7 +796,7 @@ public class Sol_ClickNumber : MonoBehaviour
     public void OnLastClicked(bool isTrue)
     {
         string spriteName = isTrue ? GetClickedColorSpriteName(Data.ColorType) : GetColorSpriteName(Data.ColorType);
-        SingletonBehaviour<SpriteLoader>.instance.LoadSprite(Img_Frame, spriteName);
+        SpriteLoader.instance.LoadSprite(Img_Frame, spriteName);
         Img_Line.gameObject.SetActive(isTrue);
     }
 
@@ -836,7 +836,7 @@ public class Sol_ClickNumber : MonoBehaviour
 
     public static Sol_ClickNumber Initialization(string assetName, Transform parent = null, bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject obj = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject obj = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         obj = GameObject.Instantiate(obj);
         if (parent != null)
         {

@@ -77,7 +77,7 @@ public class Page_BattleFailed : UIBase
         // The sound plays 0.5 s in, at the same moment the fades start, whichever rows were shown.
         DOVirtual.DelayedCall(0.5f, () =>
         {
-            SingletonBehaviour<AudioManager>.instance.PlayAudio("sfx_defeat");
+            AudioManager.instance.PlayAudio("sfx_defeat");
         }, true);
         DoAnim();
     }

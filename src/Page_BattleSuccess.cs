@@ -37,7 +37,7 @@ public class Page_BattleSuccess : UIBase
         Txt_Step.text = awardGold.ToString();
 
         // The sound plays at once, not after the 0.5 s delay the defeat popup uses.
-        SingletonBehaviour<AudioManager>.instance.PlayAudio("sfx_victory");
+        AudioManager.instance.PlayAudio("sfx_victory");
         DoAnim();
         LoadFireworksEffect();
     }
@@ -47,7 +47,7 @@ public class Page_BattleSuccess : UIBase
         // fireworks draw over the shade but under anything at SortingOrder itself. With
         // SortingOrder 10, the shade gets 8 and the particles get 9.
         Util.SetCanvasSortingOrder(Img_Shade.gameObject, this.SortingOrder - 2, true); 
-        var effectObj = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>("particle_ui_fireworks");
+        var effectObj = ResourceManager.instance.LoadAsset<GameObject>("particle_ui_fireworks");
         // The clone has no parent, so it is not removed with the page. _fireworksEffectObj keeps
         // it so each button can destroy it before leaving.
         effectObj = GameObject.Instantiate(effectObj);

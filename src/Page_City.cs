@@ -16,7 +16,7 @@ public class Page_City : UIBase
 
     protected override void OnLoadedUIObj()
     {
-        SingletonBehaviour<TGSDKManager>.instance.Init();
+        TGSDKManager.instance.Init();
         Btn_StartGame.onClick.AddListener(OnStartGameBtnClick);
         Btn_Music.onClick.AddListener(OnMusicBtnClick);
         Btn_FunnyBtns.onClick.AddListener(OnFunnyBtnsBtnClick);
@@ -43,8 +43,8 @@ public class Page_City : UIBase
 
     private void LoadMusicInfo()
     {
-        string musicSprite = SingletonBehaviour<AudioManager>.instance.CanPlayBgAudio ? "btn_5" : "btn_6";
-        SingletonBehaviour<SpriteLoader>.instance.LoadSprite(_musicImg, musicSprite);
+        string musicSprite = AudioManager.instance.CanPlayBgAudio ? "btn_5" : "btn_6";
+        SpriteLoader.instance.LoadSprite(_musicImg, musicSprite);
     }
 
     #endregion
@@ -55,19 +55,19 @@ public class Page_City : UIBase
 
     private void OnStartGameBtnClick()
     {
-        SingletonBehaviour<UIController>.instance.ShowWindow("Page_DifficultyChoose");
+        UIController.instance.ShowWindow("Page_DifficultyChoose");
     }
 
     private void OnMusicBtnClick()
     {
-        SingletonBehaviour<AudioManager>.instance.CanPlayBgAudio = !SingletonBehaviour<AudioManager>.instance.CanPlayBgAudio;
-        SingletonBehaviour<AudioManager>.instance.CanPlayEffectAudio = !SingletonBehaviour<AudioManager>.instance.CanPlayEffectAudio;
+        AudioManager.instance.CanPlayBgAudio = !AudioManager.instance.CanPlayBgAudio;
+        AudioManager.instance.CanPlayEffectAudio = !AudioManager.instance.CanPlayEffectAudio;
         LoadMusicInfo();
     }
 
     private void OnFunnyBtnsBtnClick()
     {
-        SingletonBehaviour<UIController>.instance.ShowWindow("Page_FunnyBtns");
+        UIController.instance.ShowWindow("Page_FunnyBtns");
     }
 
     private void OnReceivedCreateNewUserDataMsg(IMessage msg)

@@ -43,7 +43,7 @@ public class Page_DifficultyChoose : UIBase
 
     private void LoadCheatingInfo()
     {
-       Img_Cheating.gameObject.SetActive(SingletonBehaviour<UserDataManager>.instance.UserData.IsCheating);
+       Img_Cheating.gameObject.SetActive(UserDataManager.instance.UserData.IsCheating);
     }
 
     private void LoadDifficulties()
@@ -70,7 +70,7 @@ public class Page_DifficultyChoose : UIBase
         var difficulty = sol.Difficulty;  
         LogUtil.Log(string.Format("OnDifficultyItemClick,Difficulty = {0}", difficulty));  
         // The chosen difficulty is the only argument that Page_LevelList receives.
-        SingletonBehaviour<UIController>.instance.ChangeWindow("Page_LevelList", new object[] { difficulty });
+        UIController.instance.ChangeWindow("Page_LevelList", new object[] { difficulty });
     }
 
     protected override void OnAutoLoadedUIObj()

@@ -44,7 +44,7 @@ public class Page_FunnyBtns : UIBase
 
     private void LoadCheatingInfo()
     {
-        bool isCheating = SingletonBehaviour<UserDataManager>.instance.UserData.IsCheating;
+        bool isCheating = UserDataManager.instance.UserData.IsCheating;
         Txt_Cheating.text = isCheating ? "作弊模式:开" : "作弊模式:关";
     }
 
@@ -54,14 +54,14 @@ public class Page_FunnyBtns : UIBase
 
     private void OnDonateBtnClick()
     {
-        SingletonBehaviour<UIController>.instance.ShowWindow("Page_Donate");
+        UIController.instance.ShowWindow("Page_Donate");
     }
 
     private void OnCheatingBtnClick()
     {
-        bool isCheating = SingletonBehaviour<UserDataManager>.instance.UserData.IsCheating;
+        bool isCheating = UserDataManager.instance.UserData.IsCheating;
         string sceneId = isCheating ? TGSDKSceneId.SCENE_CLOSE_CHEATING : TGSDKSceneId.SCENE_OPEN_CHEATING;
-        SingletonBehaviour<TGSDKManager>.instance.PlayAds(sceneId,
+        TGSDKManager.instance.PlayAds(sceneId,
             () => { LogUtil.Log("作弊广告开始播放," + sceneId); },
             () => { LogUtil.Log("作弊广告播放失败," + sceneId); },
             OnCheatingAdsClosed);
@@ -72,7 +72,7 @@ public class Page_FunnyBtns : UIBase
     /// </summary>
     private void OnCheatingAdsClosed()
     {
-        UserDataManager userDataManager = SingletonBehaviour<UserDataManager>.instance;
+        UserDataManager userDataManager = UserDataManager.instance;
         userDataManager.SetCheatingData(!userDataManager.UserData.IsCheating);
         userDataManager.AddAdsCount();
         LogUtil.Log(string.Format("切换作弊模式,IsCheating = {0},AdsCount = {1}",

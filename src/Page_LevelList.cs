@@ -85,7 +85,7 @@ public class Page_LevelList : UIBase
             return;
         }
         LogUtil.Log(string.Format("OnLevelItemClick,levelId = {0}", sol.LevelId));
-        SingletonBehaviour<UIController>.instance.ShowWindow("Page_Battle", new object[] { sol.LevelId });
+        UIController.instance.ShowWindow("Page_Battle", new object[] { sol.LevelId });
     }
 
     private void OnReceivedPassedLevelMsg(IMessage msg)

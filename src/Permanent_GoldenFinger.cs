@@ -31,7 +31,7 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
 
     void OnLoadedUIObj()
     {
-        SingletonBehaviour<KeyEventManager>.instance.HandleOnQuadraClick += OnQuadraClick;
+        KeyEventManager.instance.HandleOnQuadraClick += OnQuadraClick;
 
         #region 阻挡初始化
 
@@ -69,7 +69,7 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
                 return;
             }
 
-            SingletonBehaviour<UserDataManager>.instance.SetMaxPassedLevelId(intValue);
+            UserDataManager.instance.SetMaxPassedLevelId(intValue);
         });
 
         #endregion
@@ -125,11 +125,11 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
     /// </summary>
     private void OnDeleteArchiveBtnClick()
     {
-        SingletonBehaviour<UserDataManager>.instance.DeleteArchiveAndCreateNew();
+        UserDataManager.instance.DeleteArchiveAndCreateNew();
         MemoryHelper.DeleteAll();
-        SingletonWindow<Permanent_Tips>.instance.Show("重新初始化玩家数据后，需要重新进入游戏！", () =>
+        Permanent_Tips.instance.Show("重新初始化玩家数据后，需要重新进入游戏！", () =>
             {
-                SingletonBehaviour<GameManager>.instance.QuitGame();
+                GameManager.instance.QuitGame();
             });
     }
 
@@ -137,8 +137,8 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
 
     void OnRelease()
     {
-        if (SingletonBehaviour<KeyEventManager>.instance != null)
-            SingletonBehaviour<KeyEventManager>.instance.HandleOnQuadraClick -= OnQuadraClick;
+        if (KeyEventManager.instance != null)
+            KeyEventManager.instance.HandleOnQuadraClick -= OnQuadraClick;
     }
 
     #region AutoSupport

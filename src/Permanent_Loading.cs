@@ -53,7 +53,7 @@ public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonW
         int count = _iconList.Count;
         int index = Random.Range(0, count);
         string iconName = _iconList[index];
-        SingletonBehaviour<SpriteLoader>.instance.LoadSprite(Img_Icon, iconName, true);
+        SpriteLoader.instance.LoadSprite(Img_Icon, iconName, true);
     }
     
     private void LoadBg(bool isLight)

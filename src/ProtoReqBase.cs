@@ -41,9 +41,9 @@ public class ProtoReqBase
     {
         // user_id is set only when the UserDataManager instance exists; otherwise it keeps its
         // earlier value, which is null on a new object.
-        if (SingletonBehaviour<UserDataManager>.instance != null)
+        if (UserDataManager.instance != null)
         {
-            user_id = SingletonBehaviour<UserDataManager>.instance.UserData.UserId;
+            user_id = UserDataManager.instance.UserData.UserId;
         }
 
         string tempDeviceId = MemoryHelper.GetTempDeviceId();
@@ -51,7 +51,7 @@ public class ProtoReqBase
         // SystemInfo.deviceUniqueIdentifier.
         device_id = !string.IsNullOrEmpty(tempDeviceId) ? tempDeviceId : SystemInfo.deviceUniqueIdentifier;
         client_time = TimeHelper.NowTimestamp;
-        packagename = SingletonBehaviour<GameManager>.instance.PackageName;
+        packagename = GameManager.instance.PackageName;
         string version_main = FileHelper.ReadGameConfig("MainVersion");
         string version_sub = FileHelper.ReadGameConfig("SubVersion");
         string version_macro = FileHelper.ReadGameConfig("MacroVersion");

@@ -16,7 +16,7 @@ public class ResourceManager : SingletonBehaviour<ResourceManager>
 
     public void Init(Action onFinished)
     {
-        var resourceLoadType = SingletonBehaviour<GameManager>.instance.ResourceLoadType;
+        var resourceLoadType = GameManager.instance.ResourceLoadType;
         if (_resourceLoader == null)
         {
             switch (resourceLoadType)

@@ -101,7 +101,7 @@ public class SceneLoader : SingletonBehaviour<SceneLoader>
 
         UIController.instance.ChangeWindow("Page_City", null, () =>
         {
-            SingletonWindow<Permanent_Loading>.instance.Close();
+            Permanent_Loading.instance.Close();
 
             AudioManager.instance.PlayBgByCurrentSceneType();
 
@@ -133,8 +133,8 @@ public class SceneLoader : SingletonBehaviour<SceneLoader>
         bool changeSceneComplete = false;
         bool loadingComplete = false;
 
-        SingletonWindow<Permanent_Loading>.instance.Show();
-        SingletonWindow<Permanent_Loading>.instance.HandleLoadingComplete = () =>
+        Permanent_Loading.instance.Show();
+        Permanent_Loading.instance.HandleLoadingComplete = () =>
         {
             loadingComplete = true;
             this.GotoBattle(changeSceneComplete, loadingComplete, levelId, props, onComplete);
@@ -158,7 +158,7 @@ public class SceneLoader : SingletonBehaviour<SceneLoader>
 
         Action handleChangeBattleComplete = () =>
         {
-            SingletonWindow<Permanent_Loading>.instance.Close();
+            Permanent_Loading.instance.Close();
 
             AudioManager.instance.PlayBgByCurrentSceneType();
 

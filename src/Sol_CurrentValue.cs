@@ -28,7 +28,7 @@ public class Sol_CurrentValue : MonoBehaviour
         CurrentColorType = currentColorType;
 
         Txt_Target.text = targetNumber.ToString();
-        SingletonBehaviour<SpriteLoader>.instance.LoadSprite(Img_Bg_Target, GetTargetColorSpriteName(targetColorType));
+        SpriteLoader.instance.LoadSprite(Img_Bg_Target, GetTargetColorSpriteName(targetColorType));
         UpdateCurrentNumber();
     }
 
@@ -137,7 +137,7 @@ public class Sol_CurrentValue : MonoBehaviour
     /// </summary>
     public static Sol_CurrentValue Initialization(string assetName, Transform parent = null, bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject go = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject go = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         go = Instantiate(go);
 
         if (parent != null)

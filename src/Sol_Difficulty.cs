@@ -30,7 +30,7 @@ public class Sol_Difficulty : MonoBehaviour
     {
         get
         {
-            return SingletonBehaviour<UserDataManager>.instance.CheckIsLevelUnlock(GetFirstLevelId(Difficulty));
+            return UserDataManager.instance.CheckIsLevelUnlock(GetFirstLevelId(Difficulty));
         }
     }
 
@@ -97,7 +97,7 @@ public class Sol_Difficulty : MonoBehaviour
     public static Sol_Difficulty Initialization(string assetName, Transform parent = null,
         bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject go = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject go = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         go = Instantiate(go);
 
         if (parent != null)

@@ -41,7 +41,7 @@ public class Sol_Donate : MonoBehaviour
     public static Sol_Donate Initialization(string assetName, Transform parent = null,
         bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject go = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject go = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         go = Instantiate(go);
 
         if (parent != null)

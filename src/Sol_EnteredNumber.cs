@@ -25,7 +25,7 @@ public class Sol_EnteredNumber : MonoBehaviour
         Index = index;
 
         Txt_Number.text = data.Data.OperatorNumberStr;
-        SingletonBehaviour<SpriteLoader>.instance.LoadSprite(Img_Frame,
+        SpriteLoader.instance.LoadSprite(Img_Frame,
             GetColorSpriteName(data.Data.ColorType));
     }
 
@@ -128,7 +128,7 @@ public class Sol_EnteredNumber : MonoBehaviour
     public static Sol_EnteredNumber Initialization(string assetName, Transform parent = null,
         bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject go = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject go = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         go = Instantiate(go);
 
         if (parent != null)

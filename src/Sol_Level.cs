@@ -60,7 +60,7 @@ public class Sol_Level : MonoBehaviour
     /// </summary>
     public static ELevelState GetLevelState(int levelId)
     {
-        UserDataManager userDataManager = SingletonBehaviour<UserDataManager>.instance;
+        UserDataManager userDataManager = UserDataManager.instance;
         if (userDataManager.CheckIsLevelPass(levelId))
         {
             return ELevelState.Passed;
@@ -80,7 +80,7 @@ public class Sol_Level : MonoBehaviour
     public static Sol_Level Initialization(string assetName, Transform parent = null,
         bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject go = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject go = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         go = Instantiate(go);
 
         if (parent != null)

@@ -39,7 +39,7 @@ public class Sol_LevelTag : MonoBehaviour
     public static Sol_LevelTag Initialization(string assetName, Transform parent = null,
         bool setFormatTransformInfo = true, bool active = true)
     {
-        GameObject go = SingletonBehaviour<ResourceManager>.instance.LoadAsset<GameObject>(assetName);
+        GameObject go = ResourceManager.instance.LoadAsset<GameObject>(assetName);
         go = Instantiate(go);
 
         if (parent != null)

@@ -18,7 +18,7 @@ public class SpriteLoader : SingletonBehaviour<SpriteLoader>
             LogUtil.LogError("LoadSprite失败,Image不能为null,spriteName = "+spriteName);
             return;
         }
-        var sp = SingletonBehaviour<ResourceManager>.instance.LoadAsset<Sprite>(spriteName,img);
+        var sp = ResourceManager.instance.LoadAsset<Sprite>(spriteName,img);
         if (sp == null)
         {
             LogUtil.LogError("LoadSprite失败,spriteName:"+spriteName+"无对应Sprite");
@@ -62,7 +62,7 @@ public class SpriteLoader : SingletonBehaviour<SpriteLoader>
             LogUtil.LogError("LoadSprite失败,SpriteRenderer不能为null,spriteName = " + spriteName);
             return;
         }
-        var sp = SingletonBehaviour<ResourceManager>.instance.LoadAsset<Sprite>(spriteName,sr);
+        var sp = ResourceManager.instance.LoadAsset<Sprite>(spriteName,sr);
         if (sp == null)
         {
             LogUtil.LogError("LoadSprite失败,spriteName:"+spriteName+" 无对应Sprite");

@@ -197,18 +197,18 @@ public abstract class UIBase : MonoBehaviour
         //由黑变透明
         if (isIn)
         {
-            SingletonWindow<Permanent_Shade>.instance.Show(isShowAnimation, ShadeAlpha, () =>
+            Permanent_Shade.instance.Show(isShowAnimation, ShadeAlpha, () =>
             {
                 _isShadeAniComplete = true;
                 onComplete?.Invoke();
             });
 
-            SingletonWindow<Permanent_Shade>.instance.SetSortingOrder(SortingOrder - 25);
+            Permanent_Shade.instance.SetSortingOrder(SortingOrder - 25);
         }
         //由透明变黑
         else
         {
-            SingletonWindow<Permanent_Shade>.instance.Close(isShowAnimation, ShadeAlpha, () =>
+            Permanent_Shade.instance.Close(isShowAnimation, ShadeAlpha, () =>
             {
                 _isShadeAniComplete = true;
                 onComplete?.Invoke();

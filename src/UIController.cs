@@ -57,7 +57,7 @@ public class UIController : SingletonBehaviour<UIController>
         window.OnLoadComplete = onComplete;
         window.LoadState = EWindowLoadState.Loading;
 
-        SingletonBehaviour<ResourceManager>.instance.LoadAssetAsync(new List<string> { windowName }, dic =>
+        ResourceManager.instance.LoadAssetAsync(new List<string> { windowName }, dic =>
         {
             OnWindowAssetLoaded(window, dic);
         }, windowName);
@@ -348,7 +348,7 @@ public class UIController : SingletonBehaviour<UIController>
             }
         }
 
-        SingletonBehaviour<ResourceManager>.instance.ReleaseAssetWithGroupName(windowName);
+        ResourceManager.instance.ReleaseAssetWithGroupName(windowName);
     }
 
     #endregion

@@ -118,7 +118,7 @@ public class ComponentTests : GameTest
     public void ShadeShownWithoutAFadeOutlastsAnEarlierClosingFade()
     {
         StartGame();
-        var shade = SingletonWindow<Permanent_Shade>.instance;
+        var shade = Permanent_Shade.instance;
         shade.Show(false, 0.85f, null);
         shade.Close(true, 0.85f, null);
         shade.Show(false, 0.5f, null);

@@ -14,7 +14,7 @@ public class PlayTests : GameTest
     private const string Go = "click " + Battle + "Btn_Go";
     private const string Undo = "click " + Battle + "Undo/Btn_Undo";
     private const string Finger = "Permanent_GoldenFinger/Tran_Content/Items/Grid/";
-    private static UserDataManager Data => SingletonBehaviour<UserDataManager>.instance;
+    private static UserDataManager Data => UserDataManager.instance;
 
     /// <summary>The show output on one line, " | " between the objects.</summary>
     private static string Shown() => string.Join(" | ", Run("show").Split('\n').Select(l => l.Trim()));
