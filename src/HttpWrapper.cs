@@ -296,7 +296,7 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
             if (request.error == "Request timeout")
             {
                 requestMsg.State = EHttpRequestState.TimeOut;
-                MessageDispatcher.SendMessage(null, "REQUEST_TIME_OUT", requestMsg);
+                MessageDispatcher.SendMessage(null, DispatcherName.REQUEST_TIME_OUT, requestMsg);
             }
             else
             {

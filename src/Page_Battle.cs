@@ -66,8 +66,8 @@ public class Page_Battle : UIBase
         Btn_Undo.onClick.AddListener(OnUndoBtnClick);
         Btn_Shade_TagDes.onClick.AddListener(CloseTagDes);
 
-        MessageDispatcher.AddListener("RETRY_GAME", OnReceiveRetryMsg);
-        MessageDispatcher.AddListener("START_NEXT", OnReceiveNextMsg);
+        MessageDispatcher.AddListener(DispatcherName.RETRY_GAME, OnReceiveRetryMsg);
+        MessageDispatcher.AddListener(DispatcherName.START_NEXT, OnReceiveNextMsg);
 
         Tran_TagDes.gameObject.SetActive(false);
     }
@@ -617,8 +617,8 @@ public class Page_Battle : UIBase
 
     protected override void OnRelease()
     {
-        MessageDispatcher.RemoveListener("RETRY_GAME", OnReceiveRetryMsg);
-        MessageDispatcher.RemoveListener("START_NEXT", OnReceiveNextMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.RETRY_GAME, OnReceiveRetryMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.START_NEXT, OnReceiveNextMsg);
     }
 
     protected override void OnAutoLoadedUIObj()

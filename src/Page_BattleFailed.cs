@@ -119,7 +119,7 @@ public class Page_BattleFailed : UIBase
     {
         ReturnBack(ECacheViewLevel.Level_1, () =>
         {
-            MessageDispatcher.SendMessage("RETRY_GAME");
+            MessageDispatcher.SendMessage(DispatcherName.RETRY_GAME);
         });
     }
     protected override void OnRelease()

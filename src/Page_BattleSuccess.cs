@@ -69,7 +69,7 @@ public class Page_BattleSuccess : UIBase
         Util.DestroyGameObject(_fireworksEffectObj);
         ReturnBack(ECacheViewLevel.Level_1, () =>
         {
-            MessageDispatcher.SendMessage("RETRY_GAME");
+            MessageDispatcher.SendMessage(DispatcherName.RETRY_GAME);
         });
     }
 
@@ -78,7 +78,7 @@ public class Page_BattleSuccess : UIBase
         Util.DestroyGameObject(_fireworksEffectObj);
         ReturnBack(ECacheViewLevel.Level_1, () =>
         {
-            MessageDispatcher.SendMessage("START_NEXT");
+            MessageDispatcher.SendMessage(DispatcherName.START_NEXT);
         });
     }
     private void DoAnim()

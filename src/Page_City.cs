@@ -22,7 +22,7 @@ public class Page_City : UIBase
         Btn_FunnyBtns.onClick.AddListener(OnFunnyBtnsBtnClick);
         _musicImg = Btn_Music.GetComponent<Image>();
 
-        MessageDispatcher.AddListener("CREATE_NEW_USER_DATA", OnReceivedCreateNewUserDataMsg);
+        MessageDispatcher.AddListener(DispatcherName.CREATE_NEW_USER_DATA, OnReceivedCreateNewUserDataMsg);
     }
 
     public override void InitData(params object[] args)
@@ -95,7 +95,7 @@ public class Page_City : UIBase
 
     protected override void OnRelease()
     {
-        MessageDispatcher.RemoveListener("CREATE_NEW_USER_DATA", OnReceivedCreateNewUserDataMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.CREATE_NEW_USER_DATA, OnReceivedCreateNewUserDataMsg);
     }
 
     #region AutoSupport

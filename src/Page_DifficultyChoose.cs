@@ -22,7 +22,7 @@ public class Page_DifficultyChoose : UIBase
         });
         // Added here and removed in OnRelease, which OnAutoRelease calls, so the listener goes
         // away when the UI is released.
-        MessageDispatcher.AddListener("PASS_LEVEL", OnReceivedPassedLevelMsg);    
+        MessageDispatcher.AddListener(DispatcherName.PASS_LEVEL, OnReceivedPassedLevelMsg);    
     }
 
     private void OnReceivedPassedLevelMsg(IMessage msg)
@@ -32,7 +32,7 @@ public class Page_DifficultyChoose : UIBase
 
     protected override void OnRelease()
     {
-        MessageDispatcher.RemoveListener("PASS_LEVEL", OnReceivedPassedLevelMsg); 
+        MessageDispatcher.RemoveListener(DispatcherName.PASS_LEVEL, OnReceivedPassedLevelMsg); 
     }
 
     public override void InitData(object[] args)

@@ -33,7 +33,7 @@ public class Page_LevelList : UIBase
             ReturnBack(ECacheViewLevel.Level_1);
         });
         // Added here and removed in OnRelease, which OnAutoRelease calls.
-        MessageDispatcher.AddListener("PASS_LEVEL", OnReceivedPassedLevelMsg);
+        MessageDispatcher.AddListener(DispatcherName.PASS_LEVEL, OnReceivedPassedLevelMsg);
     }
 
     public override void InitData(object[] args)
@@ -45,7 +45,7 @@ public class Page_LevelList : UIBase
 
     protected override void OnRelease()
     {
-        MessageDispatcher.RemoveListener("PASS_LEVEL", OnReceivedPassedLevelMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.PASS_LEVEL, OnReceivedPassedLevelMsg);
     }
 
     #endregion

@@ -350,7 +350,7 @@ public abstract class UIBase : MonoBehaviour
     /// 界面回退上一层界面或指定名称界面
     /// </summary>
     /// <param name="depth"></param>
-    public void ReturnBack(int depth = 1, Action onComplete = null, bool callLifeTimeMethod = true)
+    public void ReturnBack(int depth = ECacheViewLevel.Level_1, Action onComplete = null, bool callLifeTimeMethod = true)
     {
         DoAllGetOutAnim(() =>
         {

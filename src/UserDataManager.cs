@@ -156,7 +156,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         // Data from outside the file is marked dirty so the next timer tick persists it.
         _userDataDirty = true;
 
-        MessageDispatcher.SendMessage("REFRESH_WINDOW");
+        MessageDispatcher.SendMessage(DispatcherName.REFRESH_WINDOW);
     }
 
     private bool CheckExistLocalArchive()
@@ -176,7 +176,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         if (!string.IsNullOrEmpty(userId))
             UserData.UserId = userId;
         // Listeners get this message before the dirty flag is set.
-        MessageDispatcher.SendMessage("CREATE_NEW_USER_DATA");
+        MessageDispatcher.SendMessage(DispatcherName.CREATE_NEW_USER_DATA);
 
         _userDataDirty = true;
 	}
@@ -321,7 +321,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
 
         }
 
-        MessageDispatcher.SendMessage(null, "PASS_LEVEL", maxPassedLevelId);
+        MessageDispatcher.SendMessage(null, DispatcherName.PASS_LEVEL, maxPassedLevelId);
 
         _userDataDirty = true;
 
@@ -421,7 +421,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         // Both the new-entry and update paths mark dirty and send PASS_LEVEL, even when nothing
         // changed.
         _userDataDirty = true;
-        MessageDispatcher.SendMessage(null, "PASS_LEVEL", passedLevelId);
+        MessageDispatcher.SendMessage(null, DispatcherName.PASS_LEVEL, passedLevelId);
     }
 
     public int GetTotalStepCount()
