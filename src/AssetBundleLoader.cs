@@ -136,7 +136,7 @@ class AssetBundleLoader : BaseResourceLoader
         }
         cachedABInfo.IsPermanent |= isPermanent;
 
-        return (T)(object)info.AssetObject;
+        return (T)info.AssetObject;
     }
 
 

@@ -83,7 +83,7 @@ public static class BattleHelper
         }
         else
         {
-            LogUtil.LogError("操作符配置错误!", null);
+            LogUtil.LogError("操作符配置错误!");
         }
         return result;
     }
@@ -125,7 +125,7 @@ public static class BattleHelper
         }
         else
         {
-            LogUtil.LogError("颜色配置错误!", null);
+            LogUtil.LogError("颜色配置错误!");
         }
         return result;
     }

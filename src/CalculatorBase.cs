@@ -104,14 +104,14 @@ public class PowCalculator : CalculatorBase
     }
     public override double Calculate(double value)
     {
-        return System.Math.Pow(value, _calculatorNumber);
+        return Math.Pow(value, _calculatorNumber);
     }
     public override double ReverseCalculate(double value)
     {
         // Takes the 1/n root, so Pow(2, 3) is 8 and reversing gives about 2 after rounding.
         // Pow(-2, 2) is 4 and reverses to 2, and a negative value with a fractional exponent gives
         // NaN.
-        return System.Math.Pow(value, 1.0d / _calculatorNumber);
+        return Math.Pow(value, 1.0d / _calculatorNumber);
     }
 
     //方法参数

@@ -153,7 +153,7 @@ public class HttpWrapper : SingletonBehaviour<HttpWrapper>
         // Returns when the queue is empty, or when a fresh call finds the head already started.
         // Example: the head is Requesting and a second request is enqueued; this call returns, and
         // the second request waits its turn instead of the head being sent twice.
-        if (_requestQueue.Count <= 0 || (_requestQueue.Peek().State != EHttpRequestState.None & newRequest))
+        if (_requestQueue.Count <= 0 || (_requestQueue.Peek().State != EHttpRequestState.None && newRequest))
         {
             return;
         }

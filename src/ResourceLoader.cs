@@ -92,7 +92,7 @@ class ResourceLoader : BaseResourceLoader
 
         if (assetInfo.AssetObject is T == false)
         {
-            LogUtil.LogError(string.Format("加载资源失败,assetName = {0},type = {1},T = {2}", assetName, (assetInfo.AssetObject).GetType(), typeof(T)));
+            LogUtil.LogError(string.Format("加载资源失败,assetName = {0},type = {1},T = {2}", assetName, assetInfo.AssetObject.GetType(), typeof(T)));
             return null;
         }
         else
@@ -103,7 +103,7 @@ class ResourceLoader : BaseResourceLoader
 
     protected override IEnumerator DoLoadAssetAsync(AssetReqInfo assetReqInfo, Action<CachedAssetInfo, bool, Object> onFinished)
     {
-        UnityEngine.Object assetObj = null;
+        Object assetObj = null;
         CachedAssetInfo info = null;
 
         string assetName = assetReqInfo.AssetName;

@@ -17,13 +17,13 @@ public class TestDotween : MonoBehaviour {
         Debug.Log("Start");
         var text = GetComponent<Text>();
 
-        DG.Tweening.ShortcutExtensions46.DOText(text, "萨达十多年来你打开阿克苏见到你啊上帝啊上帝", 2).SetEase(Ease.Linear).onComplete = () =>
+        text.DOText("萨达十多年来你打开阿克苏见到你啊上帝啊上帝", 2).SetEase(Ease.Linear).onComplete = () =>
           {
               // SetRelative makes this tween append its string after the text already shown.
-              DG.Tweening.ShortcutExtensions46.DOText(text, " - This text will be added to the existing one", 2)
+              text.DOText(" - This text will be added to the existing one", 2)
                    .SetRelative().onComplete = () =>
                   {
-                      DG.Tweening.ShortcutExtensions46.DOText(text, "This text will appear from scrambled chars", 2)
+                      text.DOText("This text will appear from scrambled chars", 2)
                            .SetEase(Ease.Linear);
                   };
           };

@@ -156,7 +156,7 @@ public static class Util {
         {
             // After Base64, '+', '/' and '=' are swapped for '.', '{' and '}', e.g. a tail of
             // "ab+/=" becomes "ab.{}"; GZipDecompressString reverses exactly this mapping.
-            return Convert.ToBase64String(Compress(System.Text.Encoding.UTF8.GetBytes((rawString).ToString()))).Replace('+', '.').Replace('/', '{').Replace('=', '}');
+            return Convert.ToBase64String(Compress(System.Text.Encoding.UTF8.GetBytes(rawString))).Replace('+', '.').Replace('/', '{').Replace('=', '}');
         }
     }
 
@@ -308,7 +308,7 @@ public static class Util {
             renderers = obj.transform.GetComponents<Renderer>();
         }
         if (renderers.Length == 0) {
-            LogUtil.LogError("设置粒子层级失败，" + obj.name + "下没有Renderer", null);
+            LogUtil.LogError("设置粒子层级失败，" + obj.name + "下没有Renderer");
             return;
         }
         foreach (var r in renderers)
@@ -352,7 +352,7 @@ public static class Util {
             renderers = obj.transform.GetComponents<SpriteRenderer>();
         }
         if (renderers.Length == 0) {
-            LogUtil.LogError("设置2d图片层级失败，" + obj.name + "下没有SpriteRenderer", null);
+            LogUtil.LogError("设置2d图片层级失败，" + obj.name + "下没有SpriteRenderer");
             return;
         }
         foreach (var r in renderers)
@@ -375,7 +375,7 @@ public static class Util {
             renderers = obj.transform.GetComponents<MeshRenderer>();
         }
         if (renderers.Length == 0) {
-            LogUtil.LogError("设置MeshRenderer图片层级失败，" + obj.name + "下没有MeshRenderer", null);
+            LogUtil.LogError("设置MeshRenderer图片层级失败，" + obj.name + "下没有MeshRenderer");
             return;
         }
         foreach (var r in renderers)
@@ -414,7 +414,7 @@ public static class Util {
 		// Without includeInactive, only particle systems on active objects are measured.
 		var particleSystems = go.transform.GetComponentsInChildren<ParticleSystem>();
 		if (particleSystems.Length == 0) {
-			LogUtil.LogError(go.name + "不是粒子", null);
+			LogUtil.LogError(go.name + "不是粒子");
 			return -1f;
 		}
 		foreach (var particleSystem in particleSystems) {
@@ -600,7 +600,7 @@ public static class Util {
 			}
 			time += MEC.Timing.DeltaTime;
 			if (time >= 1) {
-				LogUtil.LogError("正在播放动画不是" + animatorName, null);
+				LogUtil.LogError("正在播放动画不是" + animatorName);
 				yield break;
 			}
 			yield return MEC.Timing.DeltaTime;
