@@ -11,8 +11,7 @@ public class AndroidPlatformSender : PlatformSender
         var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         // The activity is fetched anew on every call rather than cached.
         var androidJavaObject = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        var javaObjectResult = androidJavaObject.Call<T>(methodName, args);
-        return javaObjectResult;
+        return androidJavaObject.Call<T>(methodName, args);
     }
 
     public override void DefaultCallMethod(string methodName, params object[] args)
@@ -27,8 +26,7 @@ public class AndroidPlatformSender : PlatformSender
         // Builds a new instance with the class's no-argument constructor on each call; args go
         // only to the method.
         AndroidJavaObject jo = new AndroidJavaObject(classPath);
-        T result = jo.Call<T>(methodName, args);
-        return result;
+        return jo.Call<T>(methodName, args);
     }
 
     public override void CallMethod(string classPath, string methodName, params object[] args)
@@ -48,7 +46,6 @@ public class AndroidPlatformSender : PlatformSender
     public override T CallStaticMethod<T>(string classPath, string methodName, params object[] args)
     {
         AndroidJavaObject jo = new AndroidJavaObject(classPath);
-        T result = jo.CallStatic<T>(methodName, args);
-        return result;
+        return jo.CallStatic<T>(methodName, args);
     }
 }

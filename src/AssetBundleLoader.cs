@@ -64,8 +64,7 @@ class AssetBundleLoader : BaseResourceLoader
             }
         }
 
-        var abLoader = this.LoadAsset<AssetBundleManifest>("AssetBundleManifest", null, "AssetBundleManifest", true); // 加载依赖资源
-        _assetBundleManifest = abLoader;
+        _assetBundleManifest = this.LoadAsset<AssetBundleManifest>("AssetBundleManifest", null, "AssetBundleManifest", true); // 加载依赖资源
         var abMapTextAsset = this.LoadAsset<TextAsset>(PathTool.Asset2abMapName, null, PathTool.Asset2abMapName, true); // 加载映射表
         var abJson = abMapTextAsset.text;
         _asset2ABDic = JsonHelper.DeserializeObject<Dictionary<string, string>>(abJson);

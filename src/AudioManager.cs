@@ -418,8 +418,7 @@ public class AudioManager : SingletonBehaviour<AudioManager>
 
     private string GetCityBgName()
     {
-        var bgAudioName = $"bgm_game";
-        return bgAudioName;
+        return "bgm_game";
     }
 
     public void StopBgByCurrentSceneType()

@@ -17,8 +17,7 @@ public static class JsonHelper
             return default(T);
         }
 
-        T t = JsonConvert.DeserializeObject<T>(content);
-        return t;
+        return JsonConvert.DeserializeObject<T>(content);
     }
 
     /// <summary>

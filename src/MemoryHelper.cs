@@ -101,11 +101,7 @@ public  static class MemoryHelper
 
     public static string GetUserName()
     {
-
-        var str = GetValue<string>("username");
-
-
-        return str;
+        return GetValue<string>("username");
     }
 
     public static void SetUserName(string username)
@@ -518,9 +514,7 @@ public  static class MemoryHelper
     {
         var exitTimestamp = GetGameExitTime();
         var nowTimestamp = TimeHelper.NowTimestamp;
-        var res = TimeHelper.CheckIsTheSameDay(exitTimestamp, nowTimestamp);
-
-        return res;
+        return TimeHelper.CheckIsTheSameDay(exitTimestamp, nowTimestamp);
     }
 
     public static void ClearSkipTimesInfo()
@@ -703,8 +697,7 @@ public  static class MemoryHelper
             return 0;
         }
 
-        var time = long.Parse(cachedData);
-        return time;
+        return long.Parse(cachedData);
     }
 
     public static void SetDailySignContinueDays(int days)
@@ -796,8 +789,7 @@ public  static class MemoryHelper
     /// <returns></returns>
     public static bool GetFBLogined()
     {
-        var value = GetValue<bool>("FBLogined");
-        return value;
+        return GetValue<bool>("FBLogined");
     }
 
     public static void SetEnergyAdsTimeStamp(string timeStamp)
@@ -813,8 +805,7 @@ public  static class MemoryHelper
             return 0;
         }
 
-        var timeStamp = long.Parse(cache);
-        return timeStamp;
+        return long.Parse(cache);
     }
 
     public static bool HaveEnergyAdsTimeStamp()
@@ -865,8 +856,7 @@ public  static class MemoryHelper
             return 0;
         }
 
-        var timeStamp = long.Parse(cache);
-        return timeStamp;
+        return long.Parse(cache);
     }
 
     /// <summary>

@@ -31,8 +31,7 @@ public class Page_Donate :  UIBase
         // 50, 20, 5. Equal amounts keep config order because OrderByDescending is stable.
         var donateItems = ConfigUtil.ConfigDonateData.Values.OrderByDescending(item =>
         {
-            var moneyValue = double.Parse(item.Donate);
-            return moneyValue;
+            return double.Parse(item.Donate);
         });
         // Items are created in sorted order, so their sibling order under Tran_Donates follows the
         // amounts.

@@ -42,10 +42,9 @@ public class ResourceManager : SingletonBehaviour<ResourceManager>
 
     private void InitPermanentAtlas(Action onComplete)
     {
-        List<string> permanentListForResourceLoader = new List<string>() {
+        List<string> permanentAtlasList = new List<string>() {
             "common_icon_asset",
         };
-        var permanentAtlasList = permanentListForResourceLoader;
 
         LoadAtlasAsync(permanentAtlasList, "permanentAtlasList", (success) =>
         {

@@ -62,8 +62,7 @@ public static class TimeHelper
         var curTime = Now;
         timeStamp *= 10000000;
         TimeSpan toNow = new TimeSpan(timeStamp);
-        var resTime = curTime.Add(toNow);
-        return resTime;
+        return curTime.Add(toNow);
     }
 
     /// <summary>
@@ -76,8 +75,7 @@ public static class TimeHelper
         var curTime = Now;
         timeStamp *= 10000000;
         TimeSpan timeSpan = new TimeSpan(timeStamp);
-        var resTime = curTime - timeSpan;
-        return resTime;
+        return curTime - timeSpan;
     }
 
     /// <summary>

@@ -162,13 +162,11 @@ public abstract class UIBase : MonoBehaviour
 
         if (_commonInAnim == null)
         {
-            var isIn_Animator = ResourceManager.instance.LoadAsset<RuntimeAnimatorController>("Commonpanel_Controller");
-            var isIn_Controller = Instantiate(isIn_Animator);
-            var tempAnimator = (PlayCommonInAnimatorObj != null ? PlayCommonInAnimatorObj : gameObject)
+            var controllerAsset = ResourceManager.instance.LoadAsset<RuntimeAnimatorController>("Commonpanel_Controller");
+            var controllerCopy = Instantiate(controllerAsset);
+            _commonInAnim = (PlayCommonInAnimatorObj != null ? PlayCommonInAnimatorObj : gameObject)
                 .AddComponent<Animator>();
-            tempAnimator.runtimeAnimatorController = isIn_Controller;
-
-            _commonInAnim = tempAnimator;
+            _commonInAnim.runtimeAnimatorController = controllerCopy;
         }
 
         _commonInAnim.enabled = true;

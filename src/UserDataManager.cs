@@ -313,11 +313,9 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
             // Next's upper bound is exclusive, so steps fall in 1–9 and CommitCount in 1–3.
             int stepCount = random.Next(1, 10);
             int star = random.Next(1, 4);//1-3 star.
-            int id = i;
+            var info = new LevelData() { Id = i, StepCount = stepCount, CommitCount = star };
 
-            var info = new LevelData() { Id = id, StepCount = stepCount, CommitCount = star };
-
-            UserData.LevelDatas.Add(id, info);
+            UserData.LevelDatas.Add(i, info);
 
         }
 
