@@ -180,9 +180,9 @@ class AssetBundleLoader : BaseResourceLoader
 
         string[] dependences = _assetBundleManifest.GetDirectDependencies(abName);
         LogUtil.Log($"资源{abName}的依赖数量为:{dependences.Length}");
-        foreach (string deAssetName in dependences)
+        foreach (string dependency in dependences)
         {
-            LogUtil.Log("资源" + abName + "的依赖有:" + deAssetName);
+            LogUtil.Log("资源" + abName + "的依赖有:" + dependency);
         }
         foreach (string d in dependences)
         {
@@ -324,9 +324,9 @@ class AssetBundleLoader : BaseResourceLoader
 
 
 
-    protected override void ChangeReferenceCount(CachedAssetInfo info, int num)
+    protected override void ChangeReferenceCount(CachedAssetInfo info, int delta)
     {
-        base.ChangeReferenceCount(info, num);
+        base.ChangeReferenceCount(info, delta);
         if (_assetBundleManifest == null)
             return;
         var abCachedInfo = (CachedABInfo)info;
@@ -336,7 +336,7 @@ class AssetBundleLoader : BaseResourceLoader
             var depInfo = GetCachedABInfo(dependency);
             if (depInfo != null)
             {
-                depInfo.ReferenceCount += num;
+                depInfo.ReferenceCount += delta;
             }
         }
     }
@@ -425,10 +425,10 @@ class AssetBundleLoader : BaseResourceLoader
         string[] dependences = _assetBundleManifest.GetDirectDependencies(abName);
         if (dependences.Length == 0)
             yield break;
-        StringBuilder sb1 = new StringBuilder($"资源{abName}的依赖有:");
+        StringBuilder dependencyLog = new StringBuilder($"资源{abName}的依赖有:");
         foreach (var d in dependences)
         {
-            sb1.Append($"{d},");
+            dependencyLog.Append($"{d},");
         }
         foreach (string d in dependences)
         {

@@ -143,13 +143,13 @@ public abstract class BaseResourceLoader : MonoBehaviour
 
     protected abstract List<CachedAssetInfo> GetCachedAssetInfoListWithCondition(Func<CachedAssetInfo, bool> condition);
 
-    protected virtual void ChangeReferenceCount(CachedAssetInfo info, int num)
+    protected virtual void ChangeReferenceCount(CachedAssetInfo info, int delta)
     {
         if (info == null)
         {
             return;
         }
-        info.ReferenceCount += num;
+        info.ReferenceCount += delta;
     }
 
     protected virtual void ChangeGroup(CachedAssetInfo info, bool addGroup, string groupName)

@@ -91,35 +91,35 @@ public static class BattleHelper
     /// <summary>
     /// 配置数字颜色转为计算颜色
     /// </summary>
-    public static ENumberColor ConvertColor(string operatorStr)
+    public static ENumberColor ConvertColor(string colorStr)
     {
         // Codes run from "1" to "7", and anything else logs an error and returns Red.
         var result = ENumberColor.Red;
-        if (operatorStr == "1")
+        if (colorStr == "1")
         {
             result = ENumberColor.Red;
         }
-        else if (operatorStr == "2")
+        else if (colorStr == "2")
         {
             result = ENumberColor.Yellow;
         }
-        else if (operatorStr == "3")
+        else if (colorStr == "3")
         {
             result = ENumberColor.Blue;
         }
-        else if (operatorStr == "4")
+        else if (colorStr == "4")
         {
             result = ENumberColor.Green;
         }
-        else if (operatorStr == "5")
+        else if (colorStr == "5")
         {
             result = ENumberColor.Orange;
         }
-        else if (operatorStr == "6")
+        else if (colorStr == "6")
         {
             result = ENumberColor.Purple;
         }
-        else if (operatorStr == "7")
+        else if (colorStr == "7")
         {
             result = ENumberColor.DefaultColor;
         }

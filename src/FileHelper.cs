@@ -238,11 +238,11 @@ public static class FileHelper
 
         UnityEngine.Debug.Log("url = " + url);
 
-        int milliseconds = 0;
+        int polls = 0;
         while (!request.isDone && string.IsNullOrEmpty(request.error))
         {
             System.Threading.Thread.Sleep(1);
-            if(++milliseconds >= 5000)
+            if(++polls >= 5000)
             {
                 LogUtil.LogWarning("DoLoadFileRuntimeAsync 失败.读取超时");
                 break;

@@ -82,7 +82,7 @@ public  static class MemoryHelper
         PlayerPrefs.DeleteKey(key);
     }
 
-    public static void SetScore(int score)
+    public static void AddScore(int score)
     {
         int cache = GetScore();
         cache += score;
@@ -1013,8 +1013,8 @@ public  static class MemoryHelper
     public static  void SetChapterStoryInfo(int chapterId,int flag)
     {
         LogUtil.Log($"设置关卡剧情:chapterId = {chapterId},flag = {flag}");
-        var keyStr = $"{chapterId}|{flag}";
-        SetValue("ChapterStoryInfo",keyStr);
+        var infoStr = $"{chapterId}|{flag}";
+        SetValue("ChapterStoryInfo",infoStr);
     }
 
     public static bool ExistChapterStoryInfo()

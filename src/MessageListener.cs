@@ -14,15 +14,15 @@ public class MessageListener
 
     public static MessageListener Allocate()
     {
-        MessageListener a = lisenerPool.Allocate();
+        MessageListener listener = lisenerPool.Allocate();
 
-        a.MessageType = "";
-        a.Filter = -1;
-        a.Handler = null;
+        listener.MessageType = "";
+        listener.Filter = -1;
+        listener.Handler = null;
 
-        if (a != null)
+        if (listener != null)
         {
-            return a;
+            return listener;
         }
         else
         {

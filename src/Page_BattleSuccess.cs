@@ -33,8 +33,8 @@ public class Page_BattleSuccess : UIBase
     {
         // args[0] must be a boxed int, because unboxing a double or a long throws
         // InvalidCastException. A value of 7 shows as "7" in Txt_Step.
-        var awardGold = (int)args[0];
-        Txt_Step.text = awardGold.ToString();
+        var step = (int)args[0];
+        Txt_Step.text = step.ToString();
 
         // The sound plays at once, not after the 0.5 s delay the defeat popup uses.
         AudioManager.instance.PlayAudio("sfx_victory");

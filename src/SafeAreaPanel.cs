@@ -39,15 +39,15 @@ public class SafeAreaPanel : MonoBehaviour {
         }
 
         var anchorOffset = area.position - Vector2.zero;//原本左下 0 设置后0 相对原0点锚点的偏移 
-        var sizeOffset2 = Vector2.zero;
+        var notchOffset = Vector2.zero;
         if(xScreenLike)
         {
-            sizeOffset2.y = 20f;
+            notchOffset.y = 20f;
         }
 
         area.position = Vector2.zero;
-        var finalMin = area.position + sizeOffset2;
-        var finalMax = area.position + area.size+ anchorOffset+sizeOffset2;
+        var finalMin = area.position + notchOffset;
+        var finalMax = area.position + area.size+ anchorOffset+notchOffset;
         
         finalMin.x /= Screen.width;
         finalMin.y /= Screen.height;

@@ -18,13 +18,13 @@ public sealed class ScreenAdapterCamera : MonoBehaviour
         Vector2 pixelSize = new Vector2(1080, 1920);
         float standScreenRate = pixelSize.y / pixelSize.x;
 
-        bool widthFixed = true;
+        bool heightFixed = true;
         if((height / width) > standScreenRate)
         {
-            widthFixed = false;
+            heightFixed = false;
         }
 
-        if(widthFixed)
+        if(heightFixed)
         {
             float scale = height / pixelSize.y;
             pixelSize.x = width / scale;

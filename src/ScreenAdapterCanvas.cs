@@ -18,15 +18,15 @@ public sealed class ScreenAdapterCanvas : MonoBehaviour
         Vector2 pixelSize = new Vector2(1080, 1920);
         float standScreenRate = pixelSize.y / pixelSize.x;
 
-        bool widthFixed = true;
+        bool heightFixed = true;
         if ((height / width) > standScreenRate)
         {
-            widthFixed = false;
+            heightFixed = false;
         }
 
         // For screens no taller than the reference, the canvas matches on height: 1440x2160 gives
         // scale 1.125 and a reference of (1280, 1920).
-        if (widthFixed)
+        if (heightFixed)
         {
             float scale = height / pixelSize.y;
             pixelSize.x = width / scale;

@@ -70,8 +70,8 @@ public static class TextColorHelper
         }
         else if (textColorTargetId == 1)// 作按钮文本
         {
-            int butonTextSize = index - 100;
-            int buttonTextTargetId = butonTextSize / 10;
+            int buttonIndex = index - 100;
+            int buttonTextTargetId = buttonIndex / 10;
             buttonTextTargetId = buttonTextTargetId * 2;
             if (index % 2 == 0 && buttonTextTargetId > 0)
                 buttonTextTargetId = buttonTextTargetId - 1;

@@ -81,13 +81,13 @@ public static class TimeHelper
     /// <summary>
     /// 是否属于同一天的时间
     /// </summary>
-    /// <param name="timeSpan1"></param>
-    /// <param name="timeSpan2"></param>
+    /// <param name="timestamp1"></param>
+    /// <param name="timestamp2"></param>
     /// <returns></returns>
-    public static bool CheckIsTheSameDay(long timeSpan1, long timeSpan2)
+    public static bool CheckIsTheSameDay(long timestamp1, long timestamp2)
     {
-        DateTime dateTime1 = ConvertTimestampToDateTime(timeSpan1);
-        DateTime dateTime2 = ConvertTimestampToDateTime(timeSpan2);
+        DateTime dateTime1 = ConvertTimestampToDateTime(timestamp1);
+        DateTime dateTime2 = ConvertTimestampToDateTime(timestamp2);
         return CheckIsTheSameDay(dateTime1, dateTime2);
     }
 

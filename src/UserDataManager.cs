@@ -342,10 +342,10 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         int maxLevelId = BattleHelper.MaxLevelId;
         // With 10 levels passed and MaxLevelId 50 this is 11. With 50 passed it would be 51 and is
         // clamped to 50.
-        int limitMiniId = GetMaxPassedLevelId() + 1;
-        limitMiniId = limitMiniId <= maxLevelId ? limitMiniId : maxLevelId;
+        int maxUnlockLevelId = GetMaxPassedLevelId() + 1;
+        maxUnlockLevelId = maxUnlockLevelId <= maxLevelId ? maxUnlockLevelId : maxLevelId;
 
-        return limitMiniId;
+        return maxUnlockLevelId;
     }
 
     /// <summary>

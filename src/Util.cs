@@ -225,14 +225,14 @@ public static class Util {
                 // not known in advance.
                 while (true)
                 {
-                    int bytesbuff = gzip.Read(bytesBuffer, 0, bytesBuffer.Length);
-                    if (bytesbuff <= 0)
+                    int bytesRead = gzip.Read(bytesBuffer, 0, bytesBuffer.Length);
+                    if (bytesRead <= 0)
                     {
                         break;
                     }
                     else
                     {
-                        tempMs.Write(bytesBuffer, 0, bytesbuff);
+                        tempMs.Write(bytesBuffer, 0, bytesRead);
                     }
                 }
                 decompressedData = tempMs.ToArray();
@@ -325,15 +325,15 @@ public static class Util {
         if (obj == null) {
             return;
         }
-        Transform[] renderers;
+        Transform[] transforms;
         if (includeChild) {
-            renderers = obj.transform.GetComponentsInChildren<Transform>(true);
+            transforms = obj.transform.GetComponentsInChildren<Transform>(true);
         } else {
-            renderers = obj.transform.GetComponents<Transform>();
+            transforms = obj.transform.GetComponents<Transform>();
         }
-        foreach (var r in renderers)
+        foreach (var t in transforms)
         {
-            r.localScale = scale;
+            t.localScale = scale;
         }
     }
 
