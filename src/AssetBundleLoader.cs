@@ -163,7 +163,7 @@ class AssetBundleLoader : BaseResourceLoader
                 LoadDependentAB(abName);
             }
         }
-        info.AB = AssetBundle.LoadFromFile(info.LoadInfo.LoadUrl); // kept, so a dependency loaded here is not loaded twice
+        info.AB = AssetBundle.LoadFromFile(info.LoadInfo.LoadUrl); // stored on the entry, so a dependency loaded here is not loaded twice
         if (info.AB != null)
             info.LoadState = AssetLoadState.Loaded;
         return info.AB;

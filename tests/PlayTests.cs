@@ -1,6 +1,6 @@
 /*
- * The game played from the city page on through the host's typed commands: the jobs of the issue
- * "Play the game", one test each, then the battle rules and the save's level queries they rest on.
+ * The game played from the city page on through the host's typed commands, one test a flow, then
+ * the battle rules and the save's level queries they rest on.
  */
 using System.IO;
 using System.Linq;
@@ -65,7 +65,7 @@ public class PlayTests : GameTest
         OpenLevel(id);
     }
 
-    // 1. City → difficulties.
+    // City → difficulties.
     [Fact]
     public void StartGameShowsTheDifficultiesWithTheirLocksAndBackReturnsToTheCity()
     {
@@ -81,7 +81,7 @@ public class PlayTests : GameTest
         Assert.Contains("Page_City | SafePanel | Btn_Music", Shown());
     }
 
-    // 2. Difficulty → level list → battle.
+    // Difficulty → level list → battle.
     [Fact]
     public void LevelListShowsTheStatesAndOpensOnlyAnUnlockedLevel()
     {
@@ -97,7 +97,7 @@ public class PlayTests : GameTest
         Assert.Equal("1Current 2Lock 3Lock", Levels());
     }
 
-    // 3. A won battle, then Retry, Next and Home.
+    // A won battle, then Retry, Next and Home.
     [Fact]
     public void WinningRecordsTheLevelUnlocksTheNextAndSuccessButtonsWork()
     {
@@ -143,7 +143,7 @@ public class PlayTests : GameTest
         Assert.Equal("RootCanvas | Permanent_GoldenFinger | Page_City | SafePanel | Btn_Music [button] sprite=btn_5 | Btn_StartGame [button] | Btn_FunnyBtns [button]", Shown());
     }
 
-    // 4. A lost battle shows the values reached, in one row or, with two targets, in two.
+    // A lost battle shows the values reached, in one row or, with two targets, in two.
     [Theory]
     [InlineData(1, "1|1|1", "3/3 2/3 1/3 0/3", "1:8")]
     [InlineData(7, "01|01", "2/2 1/2 0/2", "2:8 3:12")]
@@ -174,7 +174,7 @@ public class PlayTests : GameTest
         Assert.DoesNotContain(id, Data.UserData.LevelDatas.Keys);
     }
 
-    // 5. The tag rules, and a tag's description.
+    // The tag rules, and a tag's description.
     [Fact]
     public void ReversedLevelAppliesTheCardsLastFirst()
     {
@@ -254,7 +254,7 @@ public class PlayTests : GameTest
         Assert.DoesNotContain("Tran_TagDes", Shown());
     }
 
-    // 6. The fun page: supporters and the cheat switch.
+    // The fun page: supporters and the cheat switch.
     [Fact]
     public void FunnyPageListsDonorsAndCheatModeGivesUnlimitedCommitsUntilSwitchedOff()
     {
@@ -290,7 +290,7 @@ public class PlayTests : GameTest
         Assert.Equal((false, 2), (Data.UserData.IsCheating, Data.UserData.AdsCount));
     }
 
-    // 7. The golden finger.
+    // The golden finger.
     [Fact]
     public void GoldenFingerSetsPassedLevelsKeepsTheDeviceIdAndDeletesTheSave()
     {
@@ -322,7 +322,7 @@ public class PlayTests : GameTest
         Assert.Contains("\"LevelDatas\": {}", FileHelper.ReadStringFromFile(PathTool.UserDataPath, true));
     }
 
-    // 8. The save across a restart.
+    // The save across a restart.
     [Fact]
     public void PassedLevelsCheatModeAndAdCountSurviveARestart()
     {
@@ -354,7 +354,7 @@ public class PlayTests : GameTest
         Assert.Equal("1Passed 2Current 3Lock", Levels());
     }
 
-    // The rules the jobs rest on.
+    // The rules the flows above rest on.
     [Theory]
     [InlineData(1, "")]
     [InlineData(2, "+2")]

@@ -1,5 +1,5 @@
 /*
- * Game server stand-in (the real server can't be had): an HttpListener on 127.0.0.1 speaking the
+ * Game server stand-in: an HttpListener on 127.0.0.1 speaking the
  * game's wire format. A POST carries {"data": packed request JSON} and is answered 200 with the
  * packed reply JSON; packed is GZip, then Base64 with '+', '/', '=' swapped for '.', '{', '}'
  * (Util.GZipCompressString). POST /router answers the routes the server was started with as
