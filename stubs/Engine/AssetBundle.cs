@@ -61,14 +61,11 @@ namespace UnityEngine
         }
 
         public Object LoadAsset(string name) => Entry(name).FirstOrDefault();
-        public Object LoadAsset(string name, Type type) => Entry(name).FirstOrDefault(type.IsInstanceOfType);
         public T LoadAsset<T>(string name) where T : Object => Entry(name).OfType<T>().FirstOrDefault();
         public Object[] LoadAssetWithSubAssets(string name) => Entry(name);
         public Object[] LoadAllAssets() => _entries.SelectMany(e => e.objects).ToArray();
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets().OfType<T>().ToArray();
 
         public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest { asset = LoadAsset(name), allAssets = Entry(name), Done = true };
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { asset = LoadAsset<T>(name), allAssets = Entry(name), Done = true };
         public AssetBundleRequest LoadAllAssetsAsync() => new AssetBundleRequest { asset = LoadAllAssets().FirstOrDefault(), allAssets = LoadAllAssets(), Done = true };
 
         /// <summary>With true, the assets loaded from it are destroyed too.</summary>

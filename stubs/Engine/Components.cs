@@ -16,15 +16,12 @@ namespace UnityEngine
     {
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -56,7 +53,6 @@ namespace UnityEngine
         public EmissionModule emission { get; set; } = new EmissionModule { enabled = true };
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public struct AnimatorStateInfo

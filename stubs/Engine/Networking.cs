@@ -36,7 +36,6 @@ namespace UnityEngine.Networking
         public bool isHttpError => result == Result.ProtocolError;
         public float downloadProgress => _isDone ? 1f : 0f;
 
-        public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)

@@ -19,11 +19,9 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] _bytes;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text => Encoding.UTF8.GetString(_bytes);
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
     }
 
@@ -42,7 +40,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; internal set; }
         public Rect rect => new Rect(0, 0, texture?.width ?? 0, texture?.height ?? 0);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture.name };
     }
 
     public sealed class AudioClip : Object
@@ -68,11 +65,9 @@ namespace UnityEngine
             .Where(d => !d.Replace('\\', '/').Contains("/StreamingAssets/")).OrderBy(d => d.Length).ToList();
 
         public static Object Load(string path) => LoadAssets(path).FirstOrDefault();
-        public static Object Load(string path, Type type) => LoadAssets(path).FirstOrDefault(type.IsInstanceOfType);
         public static T Load<T>(string path) where T : Object => LoadAssets(path).OfType<T>().FirstOrDefault();
 
         public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path), Done = true };
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path), Done = true };
 
         /// <summary>The assets of a folder, recursively, or of the file at that path.</summary>
         public static Object[] LoadAll(string path)
@@ -91,7 +86,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path).OfType<T>().ToArray();
 
         public static AsyncOperation UnloadUnusedAssets()
         {

@@ -1,5 +1,5 @@
 /* Stand-in for More Effective Coroutines (MEC): coroutines written as IEnumerator<float>,
- * driven by the Update of a "Timing Controller" object. A yielded float is the LocalTime at
+ * driven by the Update of a "Timing Controller" object. A yielded float is the local time at
  * which the coroutine resumes; a time already past (WaitForOneFrame, or a small number such as
  * DeltaTime) resumes on the next frame. Only the members the game calls are here. */
 using System;
@@ -19,7 +19,6 @@ namespace MEC
             _id = id;
         }
 
-        public bool IsValid => _id != 0;
     }
 
     public class Timing : MonoBehaviour
@@ -60,8 +59,6 @@ namespace MEC
         /// <summary>The delta time of the current frame.</summary>
         public static float DeltaTime => Time.deltaTime;
 
-        /// <summary>The time accumulated by the shared Timing.</summary>
-        public static float LocalTime => Instance._localTime;
 
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
         {
