@@ -147,7 +147,6 @@ namespace UnityEngine
             Color32 c = color;
             return $"{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
         }
-
     }
 
     public struct Rect

@@ -178,7 +178,6 @@ namespace UnityEngine
             }
             return Player.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-
     }
 
     public class Component : Object
@@ -219,7 +218,6 @@ namespace UnityEngine
         internal bool AwakeCalled;
         internal bool StartCalled;
         internal bool EnabledCalled;
-
 
         public static void print(object message) => Debug.Log(message);
 

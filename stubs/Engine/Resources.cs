@@ -86,7 +86,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             AssetFiles.ClearCache();

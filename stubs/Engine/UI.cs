@@ -292,7 +292,6 @@ namespace UnityEngine.UI
             _indices.Add(idx2);
         }
 
-
         public void GetUIVertexStream(List<UIVertex> stream)
         {
             stream.Clear();

@@ -18,7 +18,6 @@ namespace MEC
         {
             _id = id;
         }
-
     }
 
     public class Timing : MonoBehaviour
@@ -58,7 +57,6 @@ namespace MEC
 
         /// <summary>The delta time of the current frame.</summary>
         public static float DeltaTime => Time.deltaTime;
-
 
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
         {
