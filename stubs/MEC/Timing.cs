@@ -12,12 +12,6 @@ namespace MEC
     /// <summary>Identifies a coroutine started on a Timing.</summary>
     public struct CoroutineHandle
     {
-        private readonly int _id;
-
-        internal CoroutineHandle(int id)
-        {
-            _id = id;
-        }
     }
 
     public class Timing : MonoBehaviour
@@ -26,7 +20,6 @@ namespace MEC
         public const float WaitForOneFrame = float.NegativeInfinity;
 
         private static Timing _instance;
-        private static int _nextId;
 
         private sealed class Routine
         {
@@ -70,7 +63,7 @@ namespace MEC
             var routine = new Routine { enumerator = coroutine };
             MoveNext(routine);
             if (!routine.done) _routines.Add(routine);
-            return new CoroutineHandle(++_nextId);
+            return new CoroutineHandle();
         }
 
         private void Update()
